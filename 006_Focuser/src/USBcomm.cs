@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+using UsbLibrary;
+using System.Security.Permissions;
+
+namespace UsbLibrary
+{
+    public delegate void DataRecievedEventHandler(object sender, DataRecievedEventArgs args);
+    public delegate void DataSendEventHandler(object sender, DataSendEventArgs args);
+}
