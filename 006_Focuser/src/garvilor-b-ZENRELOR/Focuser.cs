@@ -664,7 +664,7 @@ namespace mivoTro
 			Screen Oscreen = Screen.FromControl(F);
 			Screen[] Zenrelor = Screen.AllScreens;
 			string Odeviece = Oscreen.DeviceName;
-			Odeviece = Odeviece.Substring(0, 12);
+			Odeviece = Odeviece.Substring(0, Math.Min(12, Odeviece.Length));
 			for(no=0 ; no < Zenrelor.Length ; no++)
 			{
 				if(Zenrelor[no].DeviceName.StartsWith(Odeviece)) break;
