@@ -26,6 +26,7 @@ namespace mivoTro
 			Vgraph = new Vertical();
 			Hgraph.Owner = this;
 			Vgraph.Owner = this;
+			Location = new Point(F.Right + 10, F.Top);
 		}
 
 		protected override void Dispose(bool disposing)

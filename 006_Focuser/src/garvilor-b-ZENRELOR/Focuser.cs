@@ -1770,7 +1770,7 @@ namespace mivoTro
 				Point midpos;
 				Color RF = get_defcolor();
 				Color RF2 = get_defcolor2();
-				bt = new Bitmap(originalpicture.Width, originalpicture.Height, PixelFormat.Format24bppRgb);
+				bt = new Bitmap(originalpicture.Width, originalpicture.Height, PixelFormat.Format32bppArgb);
 				g = Graphics.FromImage(bt);
 				g.Clear(ScopeColor);
 				pen = new Pen(RF2, 1);
