@@ -5,6 +5,10 @@
 // settings that Controller sends, and answers through OnDataRecieved from its
 // own thread as a HID reader does (45-byte status packet, header 2; 14-byte
 // Setting2 packet, header 3; [command, result] for other commands).
+// Events go to the window given to RegisterHandle (posted with BeginInvoke, as
+// device messages reach the registered window); Mono reports InvokeRequired
+// false for a form during its Load, so raising them straight from the device
+// thread would run Controller's handlers there.
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -32,7 +36,7 @@ namespace UsbLibrary
 		public int ProductId;
 		public int VendorId;
 		public SpecifiedDevice SpecifiedDevice;
-		private IntPtr handle;
+		private Control window;
 
 		public event EventHandler OnDeviceRemoved;
 		public event EventHandler OnSpecifiedDeviceRemoved;
@@ -49,7 +53,7 @@ namespace UsbLibrary
 
 		public void RegisterHandle(IntPtr handle)
 		{
-			this.handle = handle;
+			window = Control.FromHandle(handle);
 		}
 
 		/// <summary>No Windows device messages here.</summary>
@@ -72,8 +76,8 @@ namespace UsbLibrary
 			if (SpecifiedDevice == null)
 			{
 				SpecifiedDevice = new SpecifiedDevice(this);
-				if (OnDeviceArrived != null) OnDeviceArrived(this, EventArgs.Empty);
-				if (OnSpecifiedDeviceArrived != null) OnSpecifiedDeviceArrived(this, EventArgs.Empty);
+				raise(OnDeviceArrived, EventArgs.Empty);
+				raise(OnSpecifiedDeviceArrived, EventArgs.Empty);
 			}
 			return true;
 		}
@@ -83,18 +87,27 @@ namespace UsbLibrary
 			if (SpecifiedDevice == null) return;
 			SpecifiedDevice.Dispose();
 			SpecifiedDevice = null;
-			if (OnSpecifiedDeviceRemoved != null) OnSpecifiedDeviceRemoved(this, EventArgs.Empty);
-			if (OnDeviceRemoved != null) OnDeviceRemoved(this, EventArgs.Empty);
+			raise(OnSpecifiedDeviceRemoved, EventArgs.Empty);
+			raise(OnDeviceRemoved, EventArgs.Empty);
 		}
 
 		internal void received(byte[] data)
 		{
-			if (OnDataRecieved != null) OnDataRecieved(this, new DataRecievedEventArgs(data));
+			raise(OnDataRecieved, new DataRecievedEventArgs(data));
 		}
 
 		internal void sent(byte[] data)
 		{
-			if (OnDataSend != null) OnDataSend(this, new DataSendEventArgs(data));
+			raise(OnDataSend, new DataSendEventArgs(data));
+		}
+
+		private void raise(Delegate handler, EventArgs args)
+		{
+			if (handler == null) return;
+			if (window != null && window.IsHandleCreated)
+				window.BeginInvoke(handler, new object[] { this, args });
+			else
+				handler.DynamicInvoke(this, args);
 		}
 
 		protected override void Dispose(bool disposing)
