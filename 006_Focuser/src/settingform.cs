@@ -105,7 +105,7 @@ namespace mivoTro
 				this.Controls.Add(l);
 			}
 			c.Location = new System.Drawing.Point(185 + x, 10 + row * 27);
-			if (c.Size.Width > 150) c.Size = new System.Drawing.Size(75, 22);
+			if (!(c is Button)) c.Size = new System.Drawing.Size(c is ComboBox && x == 0 && row > 0 ? 110 : 80, 22);
 			this.Controls.Add(c);
 		}
 
@@ -117,8 +117,6 @@ namespace mivoTro
 			n.Maximum = max;
 			n.DecimalPlaces = decimals;
 			n.Increment = decimals == 0 ? 1 : 1 / (decimal)Math.Pow(10, decimals);
-			n.Size = new System.Drawing.Size(75, 22);
-			n.TextAlign = HorizontalAlignment.Right;
 			return n;
 		}
 
@@ -228,7 +226,7 @@ namespace mivoTro
 			// addin_setup
 			// 
 			this.addin_setup.Name = "addin_setup";
-			this.addin_setup.Size = new System.Drawing.Size(50, 22);
+			this.addin_setup.Size = new System.Drawing.Size(60, 22);
 			this.addin_setup.Text = "設定";
 			this.addin_setup.Click += new System.EventHandler(this.addin_setup_Click);
 			add("", this.addin_setup, 115);
