@@ -1010,7 +1010,7 @@ namespace mivoTro
                         GC.Collect();
                     }
 
-					originalpicture.BackgroundImage = workbitmap;
+					originalpicture.BackgroundImage = new Bitmap(workbitmap);
 					if(PCset.current.autofocus && finder != null)
 					{
 						finder.sampling(workbitmap, t.Tposition);
