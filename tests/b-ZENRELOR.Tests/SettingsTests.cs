@@ -101,21 +101,23 @@ namespace mivoTro.Tests
 			}
 		}
 
+		private static readonly string addinXMLs = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\b-ZENRELOR\addinXMLs";
+
 		/// <summary>Points the add-in at this machine's port (its own settings file).</summary>
 		private static void AddinSettings(int port)
 		{
-			string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\b-ZENRELOR\addinXMLs";
-			Directory.CreateDirectory(folder);
+			Directory.CreateDirectory(addinXMLs);
 			b_SGRp.settings s = new b_SGRp.settings();
 			s.server = "localhost";
 			s.port = port;
-			using (Stream st = new FileStream(folder + "\\forb-SGRp.xml", FileMode.Create))
+			using (Stream st = new FileStream(addinXMLs + "\\forb-SGRp.xml", FileMode.Create))
 				new System.Xml.Serialization.XmlSerializer(typeof(b_SGRp.settings)).Serialize(st, s);
 		}
 
 		[Fact]
 		public void VirtualShutterReleasesThroughTheAddin()
 		{
+			using (new TestSetup.Keep(addinXMLs + "\\forb-SGRp.xml"))
 			using (Listener server = new Listener())
 			{
 				AddinSettings(server.Port);
@@ -134,10 +136,13 @@ namespace mivoTro.Tests
 		{
 			int port;
 			using (Listener closed = new Listener()) port = closed.Port;
-			AddinSettings(port);
-			object RELCOM = null;
-			Assert.False(Dai1math.Virtual_shutter("forb-SGRp.dll", 2, false, ref RELCOM));
-			((actualrelease)RELCOM).dispose();
+			using (new TestSetup.Keep(addinXMLs + "\\forb-SGRp.xml"))
+			{
+				AddinSettings(port);
+				object RELCOM = null;
+				Assert.False(Dai1math.Virtual_shutter("forb-SGRp.dll", 2, false, ref RELCOM));
+				((actualrelease)RELCOM).dispose();
+			}
 		}
 	}
 }

@@ -25,18 +25,23 @@ namespace mivoTro.Tests
 		[Fact]
 		public void SettingsAreSavedAndReadBack()
 		{
-			PCsetting set = new PCsetting();
-			set.current.DEFloupe = 140;
-			set.current.windowposition = new System.Drawing.Point(33, 44);
-			set.current.comments[2] = "M42";
-			set.SaveAsXML("");
-			PCsettings back = new PCsetting().current;
-			Assert.Equal(140, back.DEFloupe);
-			Assert.Equal(new System.Drawing.Point(33, 44), back.windowposition);
-			Assert.Equal(new[] { "", "", "M42", "" }, back.comments);
-			Assert.Equal("20E1", back.v_ID);
-			File.Delete(Path.Combine(Dai1math.xml_path(), "b-ZENRELOR.xml"));
-			Assert.Equal(100, new PCsetting().current.DEFloupe);
+			string file = Path.Combine(Dai1math.xml_path(), "b-ZENRELOR.xml");
+			using (new TestSetup.Keep(file))
+			{
+				File.Delete(file);
+				PCsetting set = new PCsetting();
+				set.current.DEFloupe = 140;
+				set.current.windowposition = new System.Drawing.Point(33, 44);
+				set.current.comments[2] = "M42";
+				set.SaveAsXML("");
+				PCsettings back = new PCsetting().current;
+				Assert.Equal(140, back.DEFloupe);
+				Assert.Equal(new System.Drawing.Point(33, 44), back.windowposition);
+				Assert.Equal(new[] { "", "", "M42", "" }, back.comments);
+				Assert.Equal("20E1", back.v_ID);
+				File.Delete(file);
+				Assert.Equal(100, new PCsetting().current.DEFloupe);
+			}
 		}
 
 		[Fact]

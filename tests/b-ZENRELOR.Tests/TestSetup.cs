@@ -70,6 +70,25 @@ namespace mivoTro.Tests
 			return fi == null ? "" : (string)fi.GetValue(f);
 		}
 
+		/// <summary>Puts a user file back as it was (or removes it) when disposed.</summary>
+		internal class Keep : System.IDisposable
+		{
+			private string path;
+			private byte[] before;
+
+			internal Keep(string path)
+			{
+				this.path = path;
+				if (System.IO.File.Exists(path)) before = System.IO.File.ReadAllBytes(path);
+			}
+
+			public void Dispose()
+			{
+				if (before != null) System.IO.File.WriteAllBytes(path, before);
+				else System.IO.File.Delete(path);
+			}
+		}
+
 		internal static object Call(object target, string method, params object[] args)
 		{
 			return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).Invoke(target, args);
