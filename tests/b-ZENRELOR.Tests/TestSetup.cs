@@ -35,14 +35,17 @@ namespace mivoTro.Tests
 		/// <summary>Texts of the message boxes answered by Answer.</summary>
 		internal static List<string> Messages = new List<string>();
 		private static System.Windows.Forms.Timer answerer;
+		private static Thread answering;
 
 		/// <summary>
 		/// Answers every message box (Mono's MessageBoxForm) shown on this thread with the result.
 		/// </summary>
 		internal static void Answer(DialogResult result)
 		{
-			if (answerer == null)
+			if (answerer == null || answering != Thread.CurrentThread)		// timers tick on the thread that made them
 			{
+				if (answerer != null) answerer.Dispose();
+				answering = Thread.CurrentThread;
 				answerer = new System.Windows.Forms.Timer();
 				answerer.Interval = 100;
 				answerer.Tick += delegate
