@@ -29,7 +29,7 @@ namespace mivoTro
 				s.poffsets[0], s.poffsets[1], s.poffsets[2], s.getback_rate,
 				(decimal)s.tension_offset, (decimal)s.tension_offset2 };
 			for (int i = 0; i < values.Length; i++)
-				values[i].Value = Math.Max(values[i].Minimum, Math.Min(values[i].Maximum, v[i]));
+				settingform.set(values[i], (double)v[i]);
 			Text = ctrl.LC.get_massage(Text);
 			ctrl.LC.convert(Controls, null);
 		}

@@ -25,17 +25,12 @@ namespace mivoTro
 			InitializeComponent();
 			pForm = F;
 			PCsettings cs = pForm.PCset.current;
-			set(centerX, cs.finder_center.X * 100);
-			set(centerY, cs.finder_center.Y * 100);
-			set(dia_in, cs.finder_dia_in * 100);
-			set(dia_out, cs.finder_dia_out * 100);
+			settingform.set(centerX, cs.finder_center.X * 100);
+			settingform.set(centerY, cs.finder_center.Y * 100);
+			settingform.set(dia_in, cs.finder_dia_in * 100);
+			settingform.set(dia_out, cs.finder_dia_out * 100);
 			Text = pForm.LC.get_massage(Text);
 			pForm.LC.convert(Controls, null);
-		}
-
-		private static void set(NumericUpDown n, double v)
-		{
-			n.Value = Math.Max(n.Minimum, Math.Min(n.Maximum, (decimal)v));
 		}
 
 		protected override void Dispose(bool disposing)

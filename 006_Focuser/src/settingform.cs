@@ -68,7 +68,10 @@ namespace mivoTro
 			pForm.LC.convert(Controls, null);
 		}
 
-		private static void set(NumericUpDown n, double v)
+		/// <summary>
+		/// 範囲に収めて数値欄に入れる
+		/// </summary>
+		internal static void set(NumericUpDown n, double v)
 		{
 			n.Value = Math.Max(n.Minimum, Math.Min(n.Maximum, (decimal)v));
 		}
