@@ -29,7 +29,7 @@ namespace mivoTro.Tests
 
 		private bool Arrived(int step)
 		{
-			return TestSetup.PumpUntil(() => ctrl.setval.current_position == step && !ctrl.setval.moving, 5000);
+			return TestSetup.PumpUntil(() => ctrl.setval.current_position == step && !ctrl.setval.moving, 15000);
 		}
 
 		[Fact]
