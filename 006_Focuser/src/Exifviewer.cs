@@ -23,7 +23,7 @@ namespace mivoTro
 			Text = pForm.LC.get_massage(Text);
 			try
 			{
-				using (Image img = Image.FromFile(pForm.filedia.FileName))
+				using (Image img = Image.FromFile(pForm.currentfile))
 					foreach (PropertyItem p in img.PropertyItems)
 						items.Items.Add(new ListViewItem(new string[] { "0x" + p.Id.ToString("X4"), value(p) }));
 			}

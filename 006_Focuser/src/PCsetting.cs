@@ -74,8 +74,7 @@ namespace mivoTro
 		public Point Controller_position = new Point(700, 50);
 		public Point graph_position = new Point(700, 450);
 		public Size graph_size = new Size(320, 240);
-		public string target_folder = Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures)) ?
-			Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) : Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+		public string target_folder = "";		// "" = まだ画像を読んでいない
 		public int expiration = 60;				// 画像待ちの時間 [秒]
 		public int filetype = 1;
 		public bool autofocus = false;

@@ -135,7 +135,7 @@ namespace mivoTro
 		private void show_values()
 		{
 			PCsettings cs = ctrl.pForm.PCset.current;
-			temperature.Text = ctrl.setval.Temp.ToString("##0.0") + " ﾟC";
+			temperature.Text = ctrl.setval.Temp.ToString("##0.0") + " " + ctrl.LC.get_massage("ﾟC");
 			factor.Text = cs.TC_factor.ToString("0.000") + " / " + cs.TC_threshold.ToString("0.000") + " mm";
 			value.Text = ctrl.get_TCval().ToString("0.000") + " mm";
 			Start.Text = ctrl.LC.get_massage(ctrl.TCactive ? "補償停止" : "補償開始");

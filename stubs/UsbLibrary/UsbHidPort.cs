@@ -2,9 +2,10 @@
 // controller. The HID library and the device cannot be had here, so this file
 // gives the members Controller calls and a small simulated controller behind
 // SpecifiedDevice.SendData: it keeps position, origin, hold, shutter and the
-// settings that Controller sends, and answers through OnDataRecieved from its
-// own thread as a HID reader does (45-byte status packet, header 2; 14-byte
-// Setting2 packet, header 3; [command, result] for other commands).
+// settings that Controller sends, lets its temperature fall with time, and
+// answers through OnDataRecieved from its own thread as a HID reader does
+// (45-byte status packet, header 2; 14-byte Setting2 packet, header 3;
+// [command, result] for other commands).
 // Events go to the window given to RegisterHandle (posted with BeginInvoke, as
 // device messages reach the registered window); Mono reports InvokeRequired
 // false for a form during its Load, so raising them straight from the device
@@ -121,7 +122,9 @@ namespace UsbLibrary
 	/// <summary>The simulated focuser controller.</summary>
 	public class SpecifiedDevice : IDisposable
 	{
-		public double Temperature = 20.0;		// [deg C], a test may change it
+		public double Temperature = 20.0;		// [deg C] at start, a test may change it
+		public const double CoolingPerMinute = 1.5;	// the night cools the sensor from the start on
+		private int started = Environment.TickCount;
 		public const int StepsPerTick = 100;	// motion per 50 ms
 		private static readonly double[] strides = { 0.001, 0.0025, 0.005, 0.01, 0.025, 0.05, 0.1, 0.25, 0.5, 1.0 };
 
@@ -259,7 +262,7 @@ namespace UsbLibrary
 			s[14] = 0x02; s[15] = 0x00;						// revision 512
 			s[16] = (byte)(backstep >> 8); s[17] = (byte)backstep;
 			s[18] = (byte)(immpp >> 8); s[19] = (byte)immpp;
-			put32(s, 20, (int)Math.Round(Temperature * 10));
+			put32(s, 20, (int)Math.Round((Temperature - CoolingPerMinute * (Environment.TickCount - started) / 60000.0) * 10));
 			put32(s, 24, span);
 			for (int i = 0; i < 4; i++) put32(s, 28 + i * 4, preset[i]);
 			return s;

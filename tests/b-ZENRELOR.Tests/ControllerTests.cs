@@ -40,7 +40,7 @@ namespace mivoTro.Tests
 			Assert.Equal("0.000", TestSetup.Find<Label>(ctrl, "lcdP").Text);
 			Assert.Equal("GH", TestSetup.Find<Label>(ctrl, "lcdNF").Text);
 			Assert.Equal("MC", TestSetup.Find<Label>(ctrl, "lcdAS").Text);
-			Assert.Equal("20.0", TestSetup.Find<Label>(ctrl, "lcdT").Text);
+			Assert.InRange(double.Parse(TestSetup.Find<Label>(ctrl, "lcdT").Text), 19.5, 20.0);	// cooling from 20.0
 		}
 
 		[Fact]
@@ -93,6 +93,7 @@ namespace mivoTro.Tests
 			TestSetup.Pump(200);
 			TestSetup.Call(ctrl, "Set2_Click", null, EventArgs.Empty);		// answered yes
 			Assert.False(ctrl.setting2_dirty);
+			Assert.Equal(3, ctrl.setval.step_size);							// Auto tab never opened: step size kept
 			TestSetup.Pump(500);
 			ctrl.setval.maxpps = 0;
 			ctrl.send_data(new byte[] { (byte)Controller.USBcmd.Setting2 });
@@ -158,10 +159,10 @@ namespace mivoTro.Tests
 			tc.Show();
 			TestSetup.Find<Button>(tc, "Start").PerformClick();
 			Assert.True(ctrl.TCactive);
-			Assert.Equal(20.0, ctrl.TC_temp);
+			Assert.InRange(ctrl.TC_temp, 19.5, 20.0);
 			ctrl.USB.SpecifiedDevice.Temperature = 30.0;					// 10 degrees * 0.01 mm > 0.05 mm
 			Assert.True(TestSetup.PumpUntil(() => TestSetup.Find<Button>(ctrl, "Tempcomp").BackColor == Color.Red, 4000));
-			Assert.Equal(0.1, ctrl.get_TCval(), 6);
+			Assert.Equal(0.1, ctrl.get_TCval(), 2);
 			tc.Dispose();
 		}
 	}

@@ -39,7 +39,7 @@ namespace mivoTro.Tests
 			{
 				string file = Path.Combine(Path.GetTempPath(), "exif" + Guid.NewGuid() + ".jpg");
 				File.WriteAllBytes(file, JpegWithMake());
-				f.filedia.FileName = file;
+				f.currentfile = file;						// the image on screen
 				Exifviewer ex = new Exifviewer(f);
 				ListView items = (ListView)ex.Controls["items"];
 				bool found = false;

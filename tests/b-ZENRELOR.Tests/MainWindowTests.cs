@@ -53,6 +53,16 @@ namespace mivoTro.Tests
 		}
 
 		[Fact]
+		public void OpenImageWorksAgainAfterAFileThatCannotBeRead()
+		{
+			TestSetup.Answer(DialogResult.OK);
+			Load(Path.Combine(dir, "gone.bmp"));
+			Assert.Null(f.mainbitmap);
+			Load(Image("a000.bmp", 2, "10.000"));
+			Assert.NotNull(f.mainbitmap);
+		}
+
+		[Fact]
 		public void LoupeShowsTheScopeAndItsProfiles()
 		{
 			Load(Image("a000.bmp", 2, "10.000"));
@@ -87,6 +97,33 @@ namespace mivoTro.Tests
 			Assert.False(f.capture_start);
 		}
 	
+		[Fact]
+		public void CaptureStartsWhenAutofocusIsTickedAfterLoading()
+		{
+			f.PCset.current.autofocus = false;
+			Load(Image("a000.bmp", 2, "10.000"));
+			f.PCset.current.autofocus = true;				// ticked on the controller's Auto tab
+			f.capturestart(null, EventArgs.Empty);
+			Assert.True(f.capture_start);
+			Assert.NotNull(f.finder.SampleScope);
+		}
+
+		[Fact]
+		public void EmptyTheFolderAtFirstStartDeletesNothing()
+		{
+			string file = Path.Combine(Dai1math.xml_path(), "b-ZENRELOR.xml");
+			using (new TestSetup.Keep(file))
+			{
+				File.Delete(file);
+				using (Focuser first = new Focuser())
+				{
+					Assert.Equal("", first.PCset.current.target_folder);
+					TestSetup.Answer(DialogResult.Yes);
+					TestSetup.Call(first, "folder_clear_Click", null, EventArgs.Empty);
+				}
+			}
+		}
+
 		[Fact]
 		public void EmptyTheFolderDeletesItsFilesButThumbsDb()
 		{

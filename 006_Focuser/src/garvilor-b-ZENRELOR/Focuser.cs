@@ -30,7 +30,7 @@ namespace mivoTro
 	    internal Hashtable samples = new Hashtable();
 		private DataTable FILES = new DataTable("FILES");
 		private DataView fileview;
-		private string currentfile = "";
+		internal string currentfile = "";
 		private string pickupfile = "";
 		private string new_file = "";
 		private string input_file = "";
@@ -792,6 +792,7 @@ namespace mivoTro
                         default:
                             fs = new FileStream(file, FileMode.Open, FileAccess.Read);
                             retBitmap = new Bitmap(fs, false);
+                            if (retBitmap.Width == 0) throw new ArgumentException();   // Mono's Bitmap of a non-image throws only here
                             break;
                     }
                     break;
@@ -1405,7 +1406,7 @@ namespace mivoTro
 			if(mainbitmap != null) mainbitmap.Dispose();
             mainbitmap = getImage(currentfile);
 
-			if(mainbitmap == null) return;
+			if(mainbitmap == null) { toolStripButton1.Enabled = true; return; }
 
 			PCset.current.target_folder = fi.DirectoryName;
 			PCset.current.filetype = what_kind(fi);
@@ -2123,6 +2124,7 @@ namespace mivoTro
                         if(finder.SampleScope.Length > 0) pc = finder.SampleScope[finder.Selected].center;
 					}
                     grapfs_clear();
+					if(finder == null) finder = new Finder(this);
 					finder.init(mainbitmap);
 				}
 				else
@@ -2410,7 +2412,7 @@ namespace mivoTro
 			Pen pen = null;
 			PictureBox PB = t.Tpbox;
 			Bitmap org = (Bitmap)(PB.Image);
-			Bitmap work = new Bitmap(lab.Width, lab.Height, PixelFormat.Format24bppRgb);
+			Bitmap work = new Bitmap(lab.Width, lab.Height, PixelFormat.Format32bppArgb);
 			H = Graphics.FromImage(work);
 			int HH = (PB.ClientSize.Height/4) * org.Height;
 			int hh = HH / PB.ClientSize.Height;
@@ -2458,7 +2460,7 @@ namespace mivoTro
 			Pen pen = null;
 			PictureBox PB = t.Tpbox;
 			Bitmap org = (Bitmap)(PB.Image);
-			Bitmap work = new Bitmap(lab.Width, lab.Height, PixelFormat.Format24bppRgb);
+			Bitmap work = new Bitmap(lab.Width, lab.Height, PixelFormat.Format32bppArgb);
 			int HH = (PB.ClientSize.Width/4) * org.Width;
 			int hh = HH / PB.ClientSize.Width;
 			V = Graphics.FromImage(work);
@@ -2641,6 +2643,7 @@ namespace mivoTro
 
 		private void folder_clear_Click(object sender, System.EventArgs e)
 		{
+			if(PCset.current.target_folder == "") return;
 			DirectoryInfo DI = new DirectoryInfo(PCset.current.target_folder);
 			if(!DI.Exists) return;
 			if(MessageBox.Show(

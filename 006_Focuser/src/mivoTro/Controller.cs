@@ -158,6 +158,8 @@ namespace mivoTro
     // Windows フォーム デザイナ サポートに必要です。
     //
     InitializeComponent();
+    if (Type.GetType("Mono.Runtime") != null)  // Mono draws no line taller than the label
+      lcdP.Padding = lcdT.Padding = new Padding(0, -5, 0, -5);
     pForm = F;
     LC = F.LC;
     delaytimer.Interval = Delay;
@@ -1314,6 +1316,7 @@ namespace mivoTro
     this.Setting.TabIndex = 1;
     this.Setting.Text = "定数設定";
     this.Setting.Enter += new System.EventHandler(this.Setting_Enter);
+    this.Setting.Leave += new System.EventHandler(this.Setting_Leave);
     // 
     // Set3
     // 
@@ -1924,6 +1927,7 @@ namespace mivoTro
       this.p_ID = p_ID;
       this.v_ID = v_ID;
       Search = new System.Threading.Thread(new System.Threading.ThreadStart(get_controlor_task));
+      Search.IsBackground = true;
       Search.Start();
       for (int i = 0; i < 10; i++)
       {
@@ -2573,6 +2577,7 @@ namespace mivoTro
     {
       if (image_wait != null && image_wait.IsAlive) image_wait.Abort();
       image_wait = new System.Threading.Thread(new System.Threading.ThreadStart(pForm.image_wait_worker));
+      image_wait.IsBackground = true;
       image_wait.Start();
     }
     if (releaseAddin == "" || releaseAddin == "none")
@@ -2877,7 +2882,15 @@ namespace mivoTro
 
   private void Setting_Enter(object sender, System.EventArgs e)
   {
-    Setting_ini();
+    if (!setting_entered) Setting_ini();  // Mono raises Enter on every focus change inside the page
+    setting_entered = true;
+  }
+
+  private bool setting_entered = false;
+
+  private void Setting_Leave(object sender, System.EventArgs e)
+  {
+    setting_entered = false;
   }
 
   private void Setting_ini()
@@ -2920,7 +2933,7 @@ namespace mivoTro
       setval.span = (int)((double)Span.Value / mmpp);
       setval.backstep = (int)((double)BackStep.Value / mmpp);
       setval.mirror_up = (byte)(MirrorUP.Checked ? 1 : 0);
-      setval.step_size = (byte)Stride.SelectedIndex;
+      if (Stride.SelectedIndex >= 0) setval.step_size = (byte)Stride.SelectedIndex;
       setval.temp_offset = (byte)(temp_offset.Value * Multe + 128);
 
       send_settings();

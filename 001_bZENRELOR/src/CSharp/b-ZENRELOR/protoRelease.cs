@@ -123,13 +123,13 @@ namespace mivoTro
 		/// </remarks> 
 		protected string get_root()
 		{
-			string mydocpath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + dll_folder;
+			string mydocpath = (System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + dll_folder).Replace('\\', Path.DirectorySeparatorChar);
 
 			//folder check
 			DirectoryInfo info = new DirectoryInfo(mydocpath);
 			if (!info.Exists) info.Create();
 
-			return mydocpath + "\\";
+			return mydocpath + Path.DirectorySeparatorChar;
 		}
 		#endregion
 
