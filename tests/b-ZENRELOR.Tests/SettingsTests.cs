@@ -46,6 +46,7 @@ namespace mivoTro.Tests
 			Directory.CreateDirectory(folder);
 			foreach (string dll in new[] { "forb-SGRp.dll", "AddinsWrapper.dll", "System.Memory.dll" })
 				File.Copy(Path.Combine(bin, dll), Path.Combine(folder, dll));
+			File.WriteAllBytes(Path.Combine(folder, "native.dll"), new byte[] { 0x4D, 0x5A, 0, 0 });	// not loadable
 			Assert.Equal(new[] { "forb-SGRp.dll" }, exShutter.get_list(folder, "IRelease"));
 			Directory.Delete(folder, true);
 		}
@@ -129,6 +130,33 @@ namespace mivoTro.Tests
 				rel.dispose();
 				Assert.Equal(new[] { "FocusSample", "LiveSample" }, server.got.FindAll(c => !c.StartsWith("Heartbeat")));
 			}
+		}
+
+		[Fact]
+		public void WrapperStaysConnectedWhenAnotherIsCollected()
+		{
+			using (new TestSetup.Keep(addinXMLs + "\\forb-SGRp.xml"))
+			using (Listener server = new Listener())
+			{
+				AddinSettings(server.Port);
+				exShutter ex = Wrapper();
+				ex.connect = true;
+				Assert.True(TestSetup.PumpUntil(() => ex.connect, 2000));
+				Wrapper();
+				GC.Collect();
+				GC.WaitForPendingFinalizers();
+				Assert.True(ex.expose(2));
+				ex.dispose();
+			}
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static exShutter Wrapper()
+		{
+			exShutter ex = new exShutter();
+			ex.Parent = "b-ZENRELOR";
+			ex.path = Path.Combine(Path.GetDirectoryName(typeof(Focuser).Assembly.Location), "forb-SGRp.dll");
+			return ex;
 		}
 
 		[Fact]

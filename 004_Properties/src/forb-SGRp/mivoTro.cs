@@ -143,6 +143,7 @@ namespace mivoTro
 
         private void button2_Click(object sender, EventArgs e)
         {
+            set_settings();     // 保存しない入力は戻す
             abort_recieve();
             this.Visible = false;
         }
@@ -184,6 +185,7 @@ namespace mivoTro
 
             if (!client.Connected)
             {
+                client.Close();
                 error_code = 2;
                 return false;
             }
@@ -286,7 +288,7 @@ namespace mivoTro
         private void data_analize(byte[] bytes, int len)
         {
             Encoding enc = Encoding.ASCII;
-            Answer = enc.GetString(bytes, 0, len);
+            Answer += enc.GetString(bytes, 0, len);
             timetick = Environment.TickCount;
         }
 
@@ -349,7 +351,7 @@ namespace mivoTro
                 while (time_out > 0)
                 {
                     Thread.Sleep(100);
-                    if (Answer == command + " ACCEPTED.")
+                    if (Answer.Contains(command + " ACCEPTED."))
                         return true;
                     time_out--;
                 }

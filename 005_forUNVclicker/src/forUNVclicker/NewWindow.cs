@@ -73,6 +73,7 @@ namespace mivoTro
                 if (c.Name== "lc"+no)
                 {
                     this.Controls.Remove(c);
+                    c.Dispose();
                     break;
                 }
             }

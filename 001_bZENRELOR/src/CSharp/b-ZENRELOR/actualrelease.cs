@@ -230,15 +230,20 @@ namespace mivoTro
 					MethodInfo mi = Methods[(int)method.dispose];
 					if (mi != null)
 						mi.Invoke(instance, new object[0] { });
-
-					instance = null;
-					constructor = null;
-					Methods = null;
-					Propertys = null;
-					assembly = null;
 				}
 			}
-			catch { }
+			catch (Exception expt)
+			{
+				Console.WriteLine(expt.ToString());
+			}
+			finally
+			{
+				instance = null;
+				constructor = null;
+				Methods = null;
+				Propertys = null;
+				assembly = null;
+			}
 		}
 
 		/// <summary>

@@ -42,10 +42,6 @@ namespace mivoTro
 		{
 
 		}
-		~exShutter()
-		{
-			dispose();
-		}
 
 		public string Parent
 		{

@@ -70,12 +70,12 @@ namespace mivoTro
 			try
 			{
 				File.Delete(path);
-				Stream s = new FileStream(path,
-										FileMode.Create);
-				System.Xml.Serialization.XmlSerializer xser = new System.Xml.Serialization.XmlSerializer(type);
-				xser.Serialize(s, obj);
-
-				s.Close();
+				using (Stream s = new FileStream(path,
+										FileMode.Create))
+				{
+					System.Xml.Serialization.XmlSerializer xser = new System.Xml.Serialization.XmlSerializer(type);
+					xser.Serialize(s, obj);
+				}
 			}
 			catch (Exception expt)
 			{
@@ -96,14 +96,14 @@ namespace mivoTro
 
 			try
 			{
-				Stream s = new FileStream(path,
-									FileMode.Open);
+				using (Stream s = new FileStream(path,
+									FileMode.Open))
+				{
+					System.Xml.Serialization.XmlSerializer xser =
+						new System.Xml.Serialization.XmlSerializer(type);
 
-				System.Xml.Serialization.XmlSerializer xser =
-					new System.Xml.Serialization.XmlSerializer(type);
-
-				ret = Convert.ChangeType(xser.Deserialize(s), type);
-				s.Close();
+					ret = Convert.ChangeType(xser.Deserialize(s), type);
+				}
 			}
 			catch
 			{

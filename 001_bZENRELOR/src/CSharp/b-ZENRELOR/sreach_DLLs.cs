@@ -44,10 +44,15 @@ namespace mivoTro
 					//exclude also from this Assembly
 					if (fileName.Name != "AddinsWrapper.dll" && fileName.Name != "IRelease.dll")
 					{
-						assembly =System.Reflection.Assembly.LoadFile(fileName.FullName);
+						Type[] types;
+						try
+						{
+							assembly =System.Reflection.Assembly.LoadFile(fileName.FullName);
 
-						//sreach interface instance
-						Type[] types = assembly.GetTypes();
+							//sreach interface instance
+							types = assembly.GetTypes();
+						}
+						catch { continue; }	//not loadable (native etc.)-->skip
 						foreach (Type type in types)
 						{
 							if (type.GetInterface(interfacename) != null)
