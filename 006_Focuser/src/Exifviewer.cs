@@ -46,18 +46,26 @@ namespace mivoTro
 					break;
 				case 4:
 				case 9:
-					for (int i = 0; i + 3 < v.Length; i += 4) s.Append(BitConverter.ToInt32(v, i)).Append(' ');
+					for (int i = 0; i + 3 < v.Length; i += 4) s.Append(int32(v, i, p.Type == 9)).Append(' ');
 					break;
 				case 5:
 				case 10:
 					for (int i = 0; i + 7 < v.Length; i += 8)
-						s.Append(BitConverter.ToInt32(v, i)).Append('/').Append(BitConverter.ToInt32(v, i + 4)).Append(' ');
+						s.Append(int32(v, i, p.Type == 10)).Append('/').Append(int32(v, i + 4, p.Type == 10)).Append(' ');
 					break;
 				default:
 					for (int i = 0; i < v.Length && i < 32; i++) s.Append(v[i].ToString("X2"));
 					break;
 			}
 			return s.ToString().Trim();
+		}
+
+		/// <summary>
+		/// 4 バイトの整数 (LONG/RATIONAL は符号なし、SLONG/SRATIONAL は符号付き)
+		/// </summary>
+		private static long int32(byte[] v, int i, bool signed)
+		{
+			return signed ? BitConverter.ToInt32(v, i) : (long)BitConverter.ToUInt32(v, i);
 		}
 
 		protected override void Dispose(bool disposing)

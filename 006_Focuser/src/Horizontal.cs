@@ -41,8 +41,8 @@ namespace mivoTro
 				if(components != null)
 				{
 					components.Dispose();
-					if(lB != null){lB.Dispose();}
 				}
+				if(lB != null){lB.Dispose();}
 			}
 			base.Dispose( disposing );
 		}
@@ -121,6 +121,7 @@ namespace mivoTro
 					g.DrawLine(p,Sp,Np);
 					Sp = Np;
 				}
+				p.Dispose();
 			}
 			if(Hgraph.Image != null){Hgraph.Image.Dispose();}
 			Hgraph.Image = lB;

@@ -185,7 +185,7 @@ namespace mivoTro
 			// no_margin
 			// 
 			this.no_margin.Name = "no_margin";
-			this.no_margin.Text = "マージン";
+			this.no_margin.Text = "マージンなし";
 			add("", this.no_margin, 85);
 			row++;
 			// 

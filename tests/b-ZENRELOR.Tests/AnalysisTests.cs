@@ -1,5 +1,7 @@
 using System;
+using System.Data;
 using System.Drawing;
+using System.Reflection;
 using Xunit;
 
 namespace mivoTro.Tests
@@ -33,7 +35,17 @@ namespace mivoTro.Tests
 				int[] sharp = (int[])f.Analysis.samples["1-1"], blurred = (int[])f.Analysis.samples["4-1"];
 				Assert.True(sharp[4] < blurred[4]);
 				Assert.InRange(f.Analysis.open_graph(1).focusHere, 10.3, 10.7);
-				Assert.InRange(f.Analysis.open_graph(9).focusHere, 11.3, 11.7);
+				graph nine = f.Analysis.open_graph(9);
+				Assert.InRange(nine.focusHere, 11.3, 11.7);
+
+				f.Analysis.sample_init((Bitmap)f.originalpicture.BackgroundImage, 2, 2);	// region 9 is gone
+				using (Trial t = new Trial((Bitmap)f.originalpicture.BackgroundImage, new Rectangle(0, 0, 30, 30), new Size(30, 30), "", f.PCset.current, false))
+				{
+					t.Tposition = 10.0;
+					f.Analysis.sampling(t);
+				}
+				DataTable rows = (DataTable)typeof(graph).GetField("DATA", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(nine);
+				Assert.Equal(0, rows.Rows.Count);
 			}
 		}
 	}

@@ -54,6 +54,9 @@ namespace mivoTro.Tests
 			TestSetup.Find<RadioButton>(ctrl, "P1").Checked = true;
 			TestSetup.Find<Button>(ctrl, "GoThere").PerformClick();			// preset 1 = 10 mm
 			Assert.True(Arrived(10000));
+			Assert.Equal(ctrl.setval.backstep, ctrl.margin());				// the margin is kept unless no_margin
+			f.PCset.current.no_margin = true;
+			Assert.Equal(0, ctrl.margin());
 		}
 
 		[Fact]

@@ -83,7 +83,23 @@ namespace mivoTro.Tests
 		[Fact]
 		public void CaptureMeasuresEachNewImageAtItsRememberedPosition()
 		{
-			Load(Image("a000.bmp", 2, "10.000"));
+			Load(Image("a000.bmp", 2, ""));							// no position: asked for, and Cancel stops capture
+			using (Timer cancel = new Timer { Interval = 100 })
+			{
+				cancel.Tick += delegate
+				{
+					foreach (Form o in Application.OpenForms)
+						if (o is posent)
+						{
+							TestSetup.Find<Button>(o, "Cancel").PerformClick();
+							break;
+						}
+				};
+				cancel.Start();
+				f.capturestart(null, EventArgs.Empty);
+			}
+			Assert.False(f.capture_start);
+			Image("a000.bmp", 2, "10.000");
 			f.capturestart(null, EventArgs.Empty);
 			Assert.True(f.capture_start);
 			Image("a001.bmp", 4, "10.500");

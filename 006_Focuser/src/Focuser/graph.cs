@@ -382,10 +382,11 @@ namespace mivoTro
 					else simg = null;
 
 					if(pForm.Analysis.samples.Contains(key2))	simgSz = (int[])pForm.Analysis.samples[key2];
+					else simgSz = null;
 
 					if (simg != null )
 					{
-						if (simgSz!=new int[9]{int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue, int.MaxValue})
+						if (simgSz != null)
 						{
 							for (int i2 = 0; i2 < 9; i2++)
 							{
@@ -643,7 +644,7 @@ namespace mivoTro
 			int m_y = (int)(5 * height / 100);
 			int m_x = (int)(5 * width / 100);
 			if (m_y == 0) m_y = 1;
-			if (m_x == 0) m_y = 1;
+			if (m_x == 0) m_x = 1;
 
 			int w = height - 4 * m_y;
 			int h = width - 3 * m_x;
@@ -659,10 +660,10 @@ namespace mivoTro
             f.FormatFlags = System.Drawing.StringFormatFlags.DirectionVertical;
 			g.DrawString(focus_str ,c, sb, new Point(m_x/2, height/2 - (int)(6.00F * c.Size)), f);
 
-			f = new StringFormat();
+			f.Dispose(); f = new StringFormat();
 			f.LineAlignment = StringAlignment.Near;
 
-			c = new Font(font_name, m_y / 2.0F, FontStyle.Bold);
+			c.Dispose(); c = new Font(font_name, m_y / 2.0F, FontStyle.Bold);
 			int y_p = m_y/2;
 			int txp = width/3 - (int)(4.0 * c.Size);
 			g.DrawString(measure, c, sb, new Point(txp, m_y/4), f);
@@ -694,9 +695,9 @@ namespace mivoTro
 				double yrate = (double)w / ((max_y != min_y) ?(max_y - min_y) : 1);
 				double xrate = (double)h / ((max_pos != min_pos) ?(max_pos - min_pos) : 1);
 				
-				c = new Font("Arial", m_y / 2.0F);
+				c.Dispose(); c = new Font("Arial", m_y / 2.0F);
 
-				f = new StringFormat();
+				f.Dispose(); f = new StringFormat();
 
 				string num = max_y.ToString("#0");
 				g.DrawString(num ,c, sb, new Point(2*m_x - (int)(num.Length*c.Size), m_y-c.Height/2), f);
@@ -705,7 +706,7 @@ namespace mivoTro
 
 				f.FormatFlags = System.Drawing.StringFormatFlags.DirectionVertical;
 
-				c = new Font("Arial", m_y / 2.0F);
+				c.Dispose(); c = new Font("Arial", m_y / 2.0F);
 
 
 				bool kntd = false;
@@ -766,19 +767,19 @@ namespace mivoTro
 							int fx = 2*m_x + (int)((focusHere-min_pos)*xrate);
 							g.DrawLine(p_h, new Point(fx,height-3*m_y), new Point(fx,1*m_y));
 
-							f = new StringFormat();
+							f.Dispose(); f = new StringFormat();
 							f.LineAlignment = StringAlignment.Center;
-							c = new System.Drawing.Font(font_name, (float)(2*m_y/3.3), System.Drawing.FontStyle.Bold);
+							c.Dispose(); c = new System.Drawing.Font(font_name, (float)(2*m_y/3.3), System.Drawing.FontStyle.Bold);
 
 							g.DrawString(focus_here ,c, sb, new Point(fx-(int)(5.0F * c.Size), height/2 - (int)(c.Size*2.0F)), f);
 
-							c = new System.Drawing.Font(font_name, (float)(4*m_y/3.3), System.Drawing.FontStyle.Bold);
+							c.Dispose(); c = new System.Drawing.Font(font_name, (float)(4*m_y/3.3), System.Drawing.FontStyle.Bold);
 							g.DrawString(focusHere.ToString("##0.000") ,c, sb, new Point(fx - (int)(1.5 * c.Size), height/2), f);
 
 							dataview.RowFilter = "slicelevel=" + eval_level;
 							double err = (double)dataview[0][4];
 
-							c = new System.Drawing.Font(font_name, (float)(2*m_y/3.3), System.Drawing.FontStyle.Bold);
+							c.Dispose(); c = new System.Drawing.Font(font_name, (float)(2*m_y/3.3), System.Drawing.FontStyle.Bold);
 							string str_err = (err < 10.0) ? (err*100).ToString("#0.000") : "*****"; 
 							g.DrawString(err_str + str_err ,c, sb, new Point(fx-(int)(5.0F * c.Size), height/2 + (int)(c.Size*3)), f);
 						}
@@ -790,6 +791,7 @@ namespace mivoTro
 			if (graphbox.Image != null) graphbox.Image.Dispose();
 			graphbox.Image = Gbitmap;
 			g.Dispose();			
+			p.Dispose(); p_s.Dispose(); p_a.Dispose(); p_h.Dispose(); sb.Dispose(); c.Dispose(); f.Dispose();
 			if (index < 0)	check_nearest();
 
 		}

@@ -791,8 +791,11 @@ namespace mivoTro
                             break;
                         default:
                             fs = new FileStream(file, FileMode.Open, FileAccess.Read);
-                            retBitmap = new Bitmap(fs, false);
-                            if (retBitmap.Width == 0) throw new ArgumentException();   // Mono's Bitmap of a non-image throws only here
+                            using (Bitmap b = new Bitmap(fs, false))
+                            {
+                                if (b.Width == 0) throw new ArgumentException();   // Mono's Bitmap of a non-image throws only here
+                                retBitmap = new Bitmap(b);      // a copy: the stream is closed below
+                            }
                             break;
                     }
                     break;
@@ -952,9 +955,11 @@ namespace mivoTro
 							MoveToScreen(pe, get_screen(this), new Point(Left + (Width - pe.Width)/2, Top + 100), pe.ClientSize);
 							pe.Owner = this;
 							pe.ShowDialog();
+							pe.Dispose();
 							pe = null;
 							if(PS_pos == double.MaxValue)
 							{
+								toolStripButton2.Enabled = true;	// キャプチャ開始中でも停止させる
 								capturestart(this, new EventArgs());
 								return false;
 							}
@@ -1765,6 +1770,7 @@ namespace mivoTro
 				if(originalpicture.Image != null)
 				{
 					originalpicture.Image.Dispose();
+					originalpicture.Image = null;
 				}
                 Color ScopeColor = get_backgroundcolor();
 				Rectangle rect;
@@ -1876,8 +1882,10 @@ namespace mivoTro
 					Loupe_Image(RF, wsn);
 				}
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
+				Console.WriteLine(ex.Message);
+				if(bt != null && originalpicture.Image != bt) bt.Dispose();
             }
 			finally
 			{
@@ -1937,6 +1945,7 @@ namespace mivoTro
 			graph.DrawLine(pen, workbit.Width - wsession, workbit.Height/2, workbit.Width, workbit.Height/2);
 			graph.DrawLine(pen, workbit.Width/2, 0, workbit.Width/2, hsession);
 			graph.DrawLine(pen, workbit.Width/2, workbit.Height - hsession, workbit.Width/2, workbit.Height);
+			pen.Dispose();
 			graph.Dispose();
             if (Loupe.loupeBox.Image != null) Loupe.loupeBox.Image.Dispose();
 			Loupe.loupeBox.Image = workbit;
@@ -2188,6 +2197,7 @@ namespace mivoTro
                     if (originalpicture.BackgroundImage != null)
                     {
                         originalpicture.BackgroundImage.Dispose();
+                        originalpicture.BackgroundImage = null;
                         GC.Collect();
                     }
 					originalpicture.BackgroundImage = new Bitmap(mainbitmap);

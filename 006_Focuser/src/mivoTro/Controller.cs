@@ -2214,7 +2214,7 @@ namespace mivoTro
         {
           resarrayinuse.WaitOne();
           resarray.Add(buffer);
-          for (int i = 0; i < resarray.Count; i++)
+          for (int i = resarray.Count - 1; i >= 0; i--)
           {
             response r = (response)resarray[i];
             if (Environment.TickCount - r.tick > 1000.0)
@@ -2287,7 +2287,7 @@ namespace mivoTro
   internal int margin()
   {
     int marginsize = 0;
-    if (pForm.PCset.current.no_margin)
+    if (!pForm.PCset.current.no_margin)
       marginsize = setval.backstep;
     return marginsize;
   }
@@ -3137,10 +3137,15 @@ namespace mivoTro
     byte[] data = { (byte)USBcmd.Setting2 };
     if (send_data(data) == 0)
     {
-      while (!setting2_loaded)
+      for (int i = 0; i < 10 && !setting2_loaded; i++)
       {
         Application.DoEvents();
         System.Threading.Thread.Sleep(Delay);
+      }
+      if (!setting2_loaded)
+      {
+        MessageBox.Show(pForm.LC.get_massage("コントローラの応答がありません。"));
+        return;
       }
       Setting2 f = new Setting2(this);
       pForm.MoveToScreen(f, pForm.get_screen(this), new Point(this.Left + 25, this.Top + 25), f.ClientSize);

@@ -261,7 +261,8 @@ namespace mivoTro
 				}
 				if (returnToStart)
 				{
-					while(setval.moving)
+					Timeout = ctrl.pForm.PCset.current.waitting;
+					while(setval.moving && Timeout-- > 0)
 					{
 						Thread.Sleep(100);
 						Application.DoEvents();
