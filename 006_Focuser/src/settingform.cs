@@ -53,7 +53,7 @@ namespace mivoTro
 			set(waitting_time, cs.waitting_time);
 			approach.Checked = cs.approach;
 			set(offset, cs.offset);
-			no_margin.Checked = cs.no_margin;
+			no_margin.Checked = !cs.no_margin;		// 「マージン」: マージンを取る
 			scopecolor.BackColor = pForm.get_defcolor();
 			autocolor.BackColor = pForm.get_defcolor2();
 			backgroundcolor.BackColor = Color.FromArgb(cs.backgroundcolor[0], cs.backgroundcolor[1], cs.backgroundcolor[2]);
@@ -185,7 +185,7 @@ namespace mivoTro
 			// no_margin
 			// 
 			this.no_margin.Name = "no_margin";
-			this.no_margin.Text = "マージンなし";
+			this.no_margin.Text = "マージン";
 			add("", this.no_margin, 85);
 			row++;
 			// 
@@ -310,7 +310,7 @@ namespace mivoTro
 			cs.waitting_time = (int)waitting_time.Value;
 			cs.approach = approach.Checked;
 			cs.offset = (double)offset.Value;
-			cs.no_margin = no_margin.Checked;
+			cs.no_margin = !no_margin.Checked;
 			cs.scopecolor = rgb(scopecolor.BackColor);
 			cs.autocolor = rgb(autocolor.BackColor);
 			cs.backgroundcolor = rgb(backgroundcolor.BackColor);
