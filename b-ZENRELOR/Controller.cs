@@ -134,7 +134,7 @@ namespace mivoTro
    private const int Delay = 100;
    private const int Multe = 10;
 
-   private static double[] strids = new double[] { 0.001, 0.0025, 0.005, 0.01, 0.025, 0.05, 0.1, 0.25, 0.5, 1.0 };
+   private static double[] strides = new double[] { 0.001, 0.0025, 0.005, 0.01, 0.025, 0.05, 0.1, 0.25, 0.5, 1.0 };
 
   internal enum USBcmd:byte
   {
@@ -145,7 +145,7 @@ namespace mivoTro
     Dummy = 255
   }
 
-  private void change_the_world()
+  private void translate_texts()
   {
     Text = pForm.LC.get_massage(Text);
 
@@ -166,7 +166,7 @@ namespace mivoTro
     delaytimer.Start();
     curs = F.PCset.current;
     // Change the text.
-    change_the_world();
+    translate_texts();
   }
 
     /// <summary>
@@ -1851,7 +1851,7 @@ namespace mivoTro
   private void Controller_Load(object sender, System.EventArgs e)
   {
     pForm.PCset.current.hrevision = 0;
-    get_controlor(pForm.PCset.current.p_ID, pForm.PCset.current.v_ID);
+    get_controller(pForm.PCset.current.p_ID, pForm.PCset.current.v_ID);
     if (!pForm.PCset.debug)
     {
       Set3.Visible = false;
@@ -1920,13 +1920,13 @@ namespace mivoTro
   }
 
   internal object RELCOM = null;
-  private bool get_controlor(string p_ID, string v_ID)
+  private bool get_controller(string p_ID, string v_ID)
   {
     if (!getdevice)
     {
       this.p_ID = p_ID;
       this.v_ID = v_ID;
-      Search = new System.Threading.Thread(new System.Threading.ThreadStart(get_controlor_task));
+      Search = new System.Threading.Thread(new System.Threading.ThreadStart(get_controller_task));
       Search.IsBackground = true;
       Search.Start();
       for (int i = 0; i < 10; i++)
@@ -1946,11 +1946,11 @@ namespace mivoTro
 
   internal bool old_rev = false;
 
-  private void get_controlor_task()
+  private void get_controller_task()
   {
     while (!getdevice)
     {
-      sreach_target(p_ID, v_ID);
+      search_target(p_ID, v_ID);
       System.Threading.Thread.Sleep(Delay);
     }
   }
@@ -2033,7 +2033,7 @@ namespace mivoTro
   {
   }
 
-  private void sreach_target(string P_ID, string V_ID)
+  private void search_target(string P_ID, string V_ID)
   {
     int repeat = 5;
     USB.ProductId = int.Parse(P_ID, System.Globalization.NumberStyles.HexNumber);
@@ -2135,7 +2135,7 @@ namespace mivoTro
           }
           setval.backlash = (((short)args.data[9]) << 8) | args.data[12];
           pre = setval.step_size;
-          if (pre >= strids.Length) pre = strids.Length - 1;
+          if (pre >= strides.Length) pre = strides.Length - 1;
           setval.step_size = (byte)pre;
           draw_LCD();
           LCDalready = true;
@@ -2488,7 +2488,7 @@ namespace mivoTro
 
   private void Forward_MouseUp(object sender, MouseEventArgs e)
   {
-    int sta = (int)(strids[setval.step_size] / mmpp);
+    int sta = (int)(strides[setval.step_size] / mmpp);
     int tmp = (setval.current_position / sta + 1) * sta;
     send_move(tmp);
 
@@ -2507,7 +2507,7 @@ namespace mivoTro
 
   private void one_click(byte CMD)
   {
-    int st = (CMD == 1 ? 1 : -1) * (int)(strids[setval.step_size] / mmpp);
+    int st = (CMD == 1 ? 1 : -1) * (int)(strides[setval.step_size] / mmpp);
     int tmp = setval.current_position + st;
     send_move(tmp);
   }
@@ -2536,7 +2536,7 @@ namespace mivoTro
 
   private void Backward_MouseUp(object sender, MouseEventArgs e)
   {
-    int sta = (int)(strids[setval.step_size] / mmpp);
+    int sta = (int)(strides[setval.step_size] / mmpp);
     int s = setval.current_position / sta;
     int tmp = s * sta;
     CCWpush = false;
@@ -2777,7 +2777,7 @@ namespace mivoTro
           maxRpos = setval.current_position - scanwidth / 2;
           minRpos = setval.current_position + scanwidth / 2;
         }
-        stepwidth = (int)(strids[setval.step_size] / mmpp);
+        stepwidth = (int)(strides[setval.step_size] / mmpp);
         if (pForm.PCset.current.approach == false)
           stepwidth = -stepwidth;
         hill = (maxRpos - minRpos) / stepwidth;
@@ -2959,7 +2959,7 @@ namespace mivoTro
     try
     {
       Stride.Items.Clear();
-      for (int i = 0; i < strids.Length; i++) Stride.Items.Add(strids[i].ToString("0.0000"));
+      for (int i = 0; i < strides.Length; i++) Stride.Items.Add(strides[i].ToString("0.0000"));
       Stride.SelectedIndex = setval.step_size;
       scanwidth.Value = (decimal)pForm.PCset.current.scanwidth;
       tmp = setval.release_time;

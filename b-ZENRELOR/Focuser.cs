@@ -56,7 +56,7 @@ namespace mivoTro
 		private Bitmap workbitmap;
 		internal Bitmap mainbitmap;
 		private Bitmap refbitmap;
-		private bool sizeChageing = false;
+		private bool sizeChanging = false;
 		internal PCsetting PCset;
 		internal int ss = 0;
 		internal DateTime Autostart;
@@ -156,7 +156,7 @@ namespace mivoTro
 			Loupe.Owner = this;
 			wb.Width = PCset.current.DEFloupe;
 			wb.Height = PCset.current.DEFloupe;
-            change_the_world();
+            translate_texts();
 		}
 
         internal void Stack_controls()
@@ -166,7 +166,7 @@ namespace mivoTro
             capturepanel.BringToFront();
         }
 
-        private void change_the_world()
+        private void translate_texts()
         {
             Text = LC.get_massage(Text);
             LC.convert(Controls, toolTip1);
@@ -179,15 +179,15 @@ namespace mivoTro
 			form.StartPosition = FormStartPosition.Manual;
 			form.Location = P;
 			if(!S.Equals(new Size(0,0))) form.ClientSize = S;
-			Screen[] Zenrelor = Screen.AllScreens;
+			Screen[] screens = Screen.AllScreens;
 			Screen screen;
 			try
 			{
-				screen = Zenrelor[screenNo];
+				screen = screens[screenNo];
 			}
             catch
 			{
-				screen = Zenrelor[0];
+				screen = screens[0];
 			}
 			Screen NOW = Screen.FromControl(form);
 			Point thisP = new Point();
@@ -650,7 +650,7 @@ namespace mivoTro
 				PCset.current.DEFloupe = ss;
 				PCset.SaveAsXML("");
 				if(finder != null) finder.Dispose();
-                grapfs_clear();
+                graphs_clear();
 			}
 			else
 			{
@@ -662,12 +662,12 @@ namespace mivoTro
 		{
 			int no = 0;
 			Screen Oscreen = Screen.FromControl(F);
-			Screen[] Zenrelor = Screen.AllScreens;
+			Screen[] screens = Screen.AllScreens;
 			string Odeviece = Oscreen.DeviceName;
 			Odeviece = Odeviece.Substring(0, Math.Min(12, Odeviece.Length));
-			for(no=0 ; no < Zenrelor.Length ; no++)
+			for(no=0 ; no < screens.Length ; no++)
 			{
-				if(Zenrelor[no].DeviceName.StartsWith(Odeviece)) break;
+				if(screens[no].DeviceName.StartsWith(Odeviece)) break;
 			}
 			return no;
 		}
@@ -864,11 +864,11 @@ namespace mivoTro
 					{
 						wss = ss;
 						Trial t = get_Trial(workbitmap, wc, wss, wb, currentfile, PCset.current);
-						FIT_pixcels(currentfile, t);
+						FIT_pixels(currentfile, t);
 						if(set_info(t))
 						{
 							add_samples(t);
-							realease_wait();
+							release_wait();
 							Scan_interval.Interval = 250;
 						}
                         else
@@ -897,7 +897,7 @@ namespace mivoTro
 			}
 		}
 
-		private void FIT_pixcels(string file, Trial t)
+		private void FIT_pixels(string file, Trial t)
 		{
 			FileInfo fi = new FileInfo(file);
 			string extn = fi.Extension.ToLower();
@@ -979,7 +979,7 @@ namespace mivoTro
 			return true;
 		}
 
-		private void realease_wait()
+		private void release_wait()
 		{
 			if(ctrl != null && ctrl.relseq != null && thelastfile.CompareTo(currentfile) < 0 && ctrl.relseq.isWait)
 			{
@@ -1175,12 +1175,12 @@ namespace mivoTro
 
 		private void Focuser_Resize(object sender, System.EventArgs e)
 		{
-			if(sizeChageing) return;
+			if(sizeChanging) return;
 			if(WindowState == FormWindowState.Minimized) return;
 			Size cs = ClientSize;
 			if(!cs.Equals(OSIZE))
 			{
-				sizeChageing = true;
+				sizeChanging = true;
 				SuspendLayout();
 				Size wc = cs;
 				int tb = toolStrip1.Height;
@@ -1247,7 +1247,7 @@ namespace mivoTro
 
 				OSIZE = cs;
 				ResumeLayout();
-				sizeChageing = false;
+				sizeChanging = false;
 			}
 			if(Verform != null)
 			{
@@ -1381,7 +1381,7 @@ namespace mivoTro
 				input_file = filedia.FileName;
 			}
 
-			grapfs_clear();
+			graphs_clear();
 			FILES.Clear();
 			delete_pictures();
 			capturepanel.AutoScroll = false;
@@ -1521,7 +1521,7 @@ namespace mivoTro
 			}
 		}
 
-		private void grapfs_clear()
+		private void graphs_clear()
 		{
 			foreach(DictionaryEntry DE in graphs)
 			{
@@ -1789,13 +1789,13 @@ namespace mivoTro
 					midpos = new Point((int)(originalpicture.Width  * PCset.current.finder_center.X),
 										(int)(originalpicture.Height * PCset.current.finder_center.Y));
 					double id = Math.Sqrt(originalpicture.Height * originalpicture.Height + originalpicture.Width * originalpicture.Width);
-					int outer = (int)(id * PCset.current.finder_dia_in/2);
-					int inner = (int)(id * PCset.current.finder_dia_out/2);
-					rect = new Rectangle(midpos.X - inner, midpos.Y - inner, inner*2, inner*2);
+					int inner = (int)(id * PCset.current.finder_dia_in/2);
+					int outer = (int)(id * PCset.current.finder_dia_out/2);
+					rect = new Rectangle(midpos.X - outer, midpos.Y - outer, outer*2, outer*2);
 					g.DrawArc(pen, rect, 0, 360);
-					if(outer > 0)
+					if(inner > 0)
 					{
-						rect = new Rectangle(midpos.X - outer, midpos.Y - outer, outer*2, outer*2);
+						rect = new Rectangle(midpos.X - inner, midpos.Y - inner, inner*2, inner*2);
 						g.DrawArc(pen, rect, 0, 360);
 					}
 
@@ -1987,10 +1987,10 @@ namespace mivoTro
 					else
 						contextMenu1.MenuItems.Add(LC.get_massage("ルーペにグラフ付けない"), new EventHandler(this.graph_onoff));
 					if(!PCset.current.usecentering)
-						contextMenu1.MenuItems.Add(LC.get_massage("センタリングを使用"), new EventHandler(this.use_cetering));
+						contextMenu1.MenuItems.Add(LC.get_massage("センタリングを使用"), new EventHandler(this.use_centering));
 					else
 					{
-						contextMenu1.MenuItems.Add(LC.get_massage("センタリングを使用しない"), new EventHandler(this.use_cetering));
+						contextMenu1.MenuItems.Add(LC.get_massage("センタリングを使用しない"), new EventHandler(this.use_centering));
 						if(PCset.current.darkpoint)
 							contextMenu1.MenuItems.Add(LC.get_massage("輝点を使用"), new EventHandler(this.dark_point));
 						else
@@ -2069,7 +2069,7 @@ namespace mivoTro
 			}
 		}
 
-		private void use_cetering(object sender, System.EventArgs e)
+		private void use_centering(object sender, System.EventArgs e)
 		{
 			PCset.current.usecentering = !PCset.current.usecentering;
 		}
@@ -2132,7 +2132,7 @@ namespace mivoTro
 					{
                         if(finder.SampleScope.Length > 0) pc = finder.SampleScope[finder.Selected].center;
 					}
-                    grapfs_clear();
+                    graphs_clear();
 					if(finder == null) finder = new Finder(this);
 					finder.init(mainbitmap);
 				}
@@ -2154,7 +2154,7 @@ namespace mivoTro
 				wc = pc;
 				wss = ss;
 				Trial t = get_Trial(mainbitmap, wc, wss, wb, currentfile, PCset.current);
-				FIT_pixcels(currentfile, t);
+				FIT_pixels(currentfile, t);
 				PositionIndex.read(currentfile, out ktime, Dai1math.xml_path());
 				t.Tposition = ktime == "" ? -90 : double.Parse(ktime);
 				FILES.Clear();
@@ -2338,16 +2338,16 @@ namespace mivoTro
 		private void PBox_DoubleClick(object sender, System.EventArgs e)
 		{
 			PictureBox PBox = (PictureBox)sender;
-            string xxx = PBox.Name;
-            pickupfile = xxx.Substring(5, xxx.Length - 5);
+            string name = PBox.Name;
+            pickupfile = name.Substring(5, name.Length - 5);
 			open_original(sender, e);
 		}
 
 		private void PBox_MouseClick(object sender, MouseEventArgs e)
 		{
-            string xxx = ((PictureBox)sender).Name;
-            xxx = xxx.Substring(5, xxx.Length - 5);
-			Trial t = (Trial)samples[xxx];
+            string name = ((PictureBox)sender).Name;
+            name = name.Substring(5, name.Length - 5);
+			Trial t = (Trial)samples[name];
             if (t.dosuu.Length == 0) return;
 
 			if(dist == null)

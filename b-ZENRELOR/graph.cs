@@ -47,10 +47,10 @@ namespace mivoTro
 				ShowInTaskbar = false;
 				this.BackColor = Color.FromArgb(0, 20, 10);
 			}
-			change_the_world();
+			translate_texts();
 		}
 
-		private void change_the_world()
+		private void translate_texts()
 		{	
 			this.Text = pForm.LC.get_massage(this.Text);  
 
@@ -305,9 +305,9 @@ namespace mivoTro
 		private System.Windows.Forms.ToolStripMenuItem CM90;
 		private System.Windows.Forms.ToolStripMenuItem CMall;
 
-		internal void draw_graph(bool all, int persent, bool auto)
+		internal void draw_graph(bool all, int level, bool auto)
 		{
-			if (persent >= 9)
+			if (level >= 9)
 			{
 				all = true;
 			}
@@ -501,14 +501,14 @@ namespace mivoTro
 						{
 							data_err = error;
 							min_level = i;
-							if (persent < 0)
+							if (level < 0)
 							{
 								a0 = a;
 								b0 = b;
 							}
 						}
 
-						if (i == persent)
+						if (i == level)
 						{
 							a0 = a;
 							b0 = b;
@@ -520,8 +520,8 @@ namespace mivoTro
 			}
 			if (pForm.PCset.current.autolevel)
 			{
-				if (0 <= persent && persent < 9)
-					eval_level = persent;
+				if (0 <= level && level < 9)
+					eval_level = level;
 				else
 					eval_level = min_level;
 				if (eval_level<0)
@@ -531,14 +531,14 @@ namespace mivoTro
 			}
 			else
 			{
-				if (0 <= persent && persent < 9)
-					eval_level = persent;
+				if (0 <= level && level < 9)
+					eval_level = level;
 				else
 					eval_level = pForm.PCset.current.slicelevel;
 				pForm.PCset.current.evalslicelevel = pForm.PCset.current.slicelevel;
 			}
 
-			CM_now = persent;
+			CM_now = level;
 			
 			this.CM10.Text = this.CM10.Text.Substring(0,3);
 			this.CM20.Text = this.CM20.Text.Substring(0,3);
@@ -598,7 +598,7 @@ namespace mivoTro
 
 			if (index < 0)
 			{
-				if (0 <= persent && persent < 9)
+				if (0 <= level && level < 9)
 					this.Text = fg_ + str;
 				else
 					this.Text = fg_ + min_er + str;
@@ -607,7 +607,7 @@ namespace mivoTro
 			{
 				if (pForm.Analysis != null && index < 1000)
 				{
-					if (0 <= persent && persent < 9)
+					if (0 <= level && level < 9)
 						this.Text = "  " + index + fg_ + str;
 					else
 						this.Text = "  " + index + fg_ + min_er + str;
@@ -615,7 +615,7 @@ namespace mivoTro
 				else 
 				if(auto && pForm.PCset.current.autofocus && pForm.finder != null && pForm.finder.Samples != null)
 				{
-					if (0 <= persent && persent < 9)
+					if (0 <= level && level < 9)
 						this.Text = "  " + (index-999) + fg_ + str;
 					else
 						this.Text = "  " + (index-999) + fg_ + min_er + str;

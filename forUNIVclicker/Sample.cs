@@ -56,7 +56,7 @@ namespace mivoTro
 			lb.BorderStyle=BorderStyle.FixedSingle;
 			lb.Location= new Point( R.Left / 2, R.Top / 2 );
 			lb.Name="lc"+no;
-			lb.Click += new EventHandler(conrtol_sample_Click);
+			lb.Click += new EventHandler(control_sample_Click);
 			lb.Size = new Size( (R.Right-R.Left)/2 ,(R.Bottom-R.Top )/2);
 			lb.Font= conrtol_sample.Font;
 			lb.TextAlign = conrtol_sample.TextAlign;
@@ -79,7 +79,7 @@ namespace mivoTro
             }
         }
 
-        private void conrtol_sample_Click(object sender, EventArgs e)
+        private void control_sample_Click(object sender, EventArgs e)
         {
             if(sampleClick!=null){
                 Control c = (Control)sender;

@@ -49,7 +49,7 @@ namespace mivoTro
 
         public override void dispose()
         {
-            abort_recieve();
+            abort_receive();
             Dispose(true);
         }
 
@@ -57,8 +57,8 @@ namespace mivoTro
         {
             if (connected)
             {
-                if (filter_no < 0) return Focusample();
-                else return Livesample();
+                if (filter_no < 0) return FocusSample();
+                else return LiveSample();
             }
             else return false;
         }
@@ -77,11 +77,11 @@ namespace mivoTro
                     if (connected)
                     {
                         if (oldsetting.Equals(setting)) return;
-                        abort_recieve();
+                        abort_receive();
                     }
                     if (is_there())
                     {
-                        TCPrec = new Thread(recieve);   // 通信・受信用のスレッド
+                        TCPrec = new Thread(receive);   // 通信・受信用のスレッド
                         TCPrec.Start();
 
                         oldsetting = setting;
@@ -91,7 +91,7 @@ namespace mivoTro
                 {
                     if (connected)
                     {
-                        abort_recieve();
+                        abort_receive();
                     }
                 }
             }
@@ -128,7 +128,7 @@ namespace mivoTro
         {
             connect = true;
             System.Threading.Thread.Sleep(100);
-            Focusample();
+            FocusSample();
         }
 
         private void button1_Click(object sender, EventArgs e)
@@ -137,14 +137,14 @@ namespace mivoTro
             setting.port = (int)ListenPort.Value;
             setting.IP_V6 = IP_V6.Checked;
             SaveAsXML(setting, setting.GetType());
-            abort_recieve();
+            abort_receive();
             this.Visible = false;
         }
 
         private void button2_Click(object sender, EventArgs e)
         {
             set_settings();     // 保存しない入力は戻す
-            abort_recieve();
+            abort_receive();
             this.Visible = false;
         }
 
@@ -217,7 +217,7 @@ namespace mivoTro
             return rt;
         }
 
-        private void abort_recieve()
+        private void abort_receive()
         {
             connected = false;
             keepalivetimer.Stop();
@@ -240,7 +240,7 @@ namespace mivoTro
         }
 
         //	パケット受信用スレッド
-        private void recieve()
+        private void receive()
         {
             if (client != null && client.Connected)
             {
@@ -258,7 +258,7 @@ namespace mivoTro
                         len = sok.Receive(b, 0, av, SocketFlags.None);
                         if (len > 0)
                         {
-                            data_analize(b, len);
+                            data_analyze(b, len);
                         }
                     }
                     Thread.Sleep(50);
@@ -285,7 +285,7 @@ namespace mivoTro
         private String Answer = "";
 
         //	受信データを数値に直す
-        private void data_analize(byte[] bytes, int len)
+        private void data_analyze(byte[] bytes, int len)
         {
             Encoding enc = Encoding.ASCII;
             Answer += enc.GetString(bytes, 0, len);
@@ -318,7 +318,7 @@ namespace mivoTro
                 send("Heartbeat");
         }
 
-        private bool Focusample()
+        private bool FocusSample()
         {
             String command;
             if (!error_check()) return false;
@@ -330,7 +330,7 @@ namespace mivoTro
             }
         }
 
-        private bool Livesample()
+        private bool LiveSample()
         {
             String command;
 
