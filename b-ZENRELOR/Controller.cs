@@ -2133,7 +2133,7 @@ namespace mivoTro
             }
             setval.preset[q] = p;
           }
-          setval.backlash = (((short)args.data[9]) << 8) | args.data[12];
+          setval.backlash = (args.data[9] << 8) | args.data[12];
           pre = setval.step_size;
           if (pre >= strides.Length) pre = strides.Length - 1;
           setval.step_size = (byte)pre;
@@ -2200,8 +2200,8 @@ namespace mivoTro
           for (int i = 0; i < 3; i++) setval.TQs[i] = args.data[5 + i];
           for (int i = 0; i < 3; i++) setval.poffsets[i] = args.data[8 + i];
           setval.getback_rate = args.data[11];
-          setval.tension_offset = ((double)args.data[12]) / 100.0;
-          setval.tension_offset2 = ((double)args.data[13]) / 100.0;
+          setval.tension_offset = args.data[12] / 100.0;
+          setval.tension_offset2 = args.data[13] / 100.0;
           setting2_loaded = true;
           return;
         }
@@ -2342,7 +2342,7 @@ namespace mivoTro
   {
     byte[] data = new byte[32];
     data[0] = (byte)USBcmd.Setting;
-    data[1] = pForm.OEMid; ;
+    data[1] = pForm.OEMid;
     data[2] = setval.step_size;
     data[3] = setval.break_current;
     data[4] = setval.release_time;
@@ -2480,7 +2480,7 @@ namespace mivoTro
       {
         CWpush = true;
         CWtimer.Interval = repeat_interval;
-        one_click(1);
+        one_click((byte)USBcmd.CW);
         CWtimer.Start();
       }
     }
@@ -2507,7 +2507,7 @@ namespace mivoTro
 
   private void one_click(byte CMD)
   {
-    int st = (CMD == 1 ? 1 : -1) * (int)(strides[setval.step_size] / mmpp);
+    int st = (CMD == (byte)USBcmd.CW ? 1 : -1) * (int)(strides[setval.step_size] / mmpp);
     int tmp = setval.current_position + st;
     send_move(tmp);
   }

@@ -103,21 +103,21 @@ namespace mivoTro
 			g = Graphics.FromImage(lB);
 			g.Clear(Hgraph.BackColor);								//背景
 
-			double	Xb	= (double)Hgraph.Width / (double)(HP.Length/3);
+			double	Xb	= (double)Hgraph.Width / (HP.Length/3);
 			double	Yb	= (double)Hgraph.Height / 256;
 
 			for(int c=0; c<3;c++)									//Blue/Green/Red
 			{
 				switch(c)
 				{
-					case (int)0: p = new Pen(Color.Blue);	break;
-					case (int)1: p = new Pen(Color.Green);	break;
-					case (int)2: p = new Pen(Color.Red);	break;
+					case 0: p = new Pen(Color.Blue);	break;
+					case 1: p = new Pen(Color.Green);	break;
+					case 2: p = new Pen(Color.Red);	break;
 				}
-				Point	Sp = new Point((int)(Xb*(double)0), Hgraph.Height-1 - (int)((double)HP[0,c]*Yb));
+				Point	Sp = new Point(0, Hgraph.Height-1 - (int)(HP[0,c]*Yb));
 				for(int i=0;i<HP.Length/3;i++)
 				{
-					Point 	Np = new Point((int)(Xb*(double)i), Hgraph.Height-1 - (int)((double)HP[i,c]*Yb));
+					Point 	Np = new Point((int)(Xb*i), Hgraph.Height-1 - (int)(HP[i,c]*Yb));
 					g.DrawLine(p,Sp,Np);
 					Sp = Np;
 				}

@@ -103,21 +103,21 @@ namespace mivoTro
 			g = Graphics.FromImage(lB);
 			g.Clear(Vgraph.BackColor);								//背景
 
-			double	Yb	= (double)Vgraph.Height / (double)(VP.Length/3);
+			double	Yb	= (double)Vgraph.Height / (VP.Length/3);
 			double	Xb	= (double)Vgraph.Width / 256;
 
 			for(int c=0; c<3;c++)									//Blue/Green/Red
 			{
 				switch(c)
 				{
-					case (int)0: p = new Pen(Color.Blue);	break;
-					case (int)1: p = new Pen(Color.Green);	break;
-					case (int)2: p = new Pen(Color.Red);	break;
+					case 0: p = new Pen(Color.Blue);	break;
+					case 1: p = new Pen(Color.Green);	break;
+					case 2: p = new Pen(Color.Red);	break;
 				}
-				Point	Sp = new Point(Vgraph.Width-1 - (int)((double)VP[0,c]*Xb), (int)(Yb*(double)0));
+				Point	Sp = new Point(Vgraph.Width-1 - (int)(VP[0,c]*Xb), 0);
 				for(int i=0;i<VP.Length/3;i++)
 				{
-					Point 	Np = new Point(Vgraph.Width-1 - (int)((double)VP[i,c]*Xb), (int)(Yb*(double)i));
+					Point 	Np = new Point(Vgraph.Width-1 - (int)(VP[i,c]*Xb), (int)(Yb*i));
 					g.DrawLine(p,Sp,Np);
 					Sp = Np;
 				}

@@ -344,23 +344,23 @@ namespace mivoTro
 				pForm.samples_inuse.WaitOne();
 				foreach (string key in pForm.samples.Keys)
 				{	
-					Trial TLV = (Trial)pForm.samples[key];
+					Trial trial = (Trial)pForm.samples[key];
 
-					if (TLV.Tposition > -90 && TLV.Tpath != pForm.filedia.FileName)
+					if (trial.Tposition > -90 && trial.Tpath != pForm.filedia.FileName)
 					{
 						for (int i = 0; i < 9; i++)
 						{
 							DataRow colval = DATA.NewRow();
-							colval[0] = TLV.Tposition;
+							colval[0] = trial.Tposition;
 							colval[1] = i;
-							colval[2] = TLV.Tfsize[i];
+							colval[2] = trial.Tfsize[i];
 							colval[3] = double.MinValue;
 							colval[4] = 0;
 							DATA.Rows.Add(colval);
-							if (max_pos < TLV.Tposition)	max_pos = TLV.Tposition;
-							if (min_pos > TLV.Tposition)	min_pos = TLV.Tposition;
-							if (max_focus[i] < TLV.Tfsize[i])	max_focus[i] = TLV.Tfsize[i];
-							if (min_focus[i] > TLV.Tfsize[i])	min_focus[i] = TLV.Tfsize[i];
+							if (max_pos < trial.Tposition)	max_pos = trial.Tposition;
+							if (min_pos > trial.Tposition)	min_pos = trial.Tposition;
+							if (max_focus[i] < trial.Tfsize[i])	max_focus[i] = trial.Tfsize[i];
+							if (min_focus[i] > trial.Tfsize[i])	min_focus[i] = trial.Tfsize[i];
 						}
 					}
 				}
@@ -413,13 +413,11 @@ namespace mivoTro
 				{
 					for (int i =pForm.finder.Samples.Count /pForm.finder.SampleScope.Length, i2=0; i2<i; i2++)
 					{
-						var key = i2.ToString();
-						var key2 =  "-"+ (index- 1000).ToString();
-						var key3 = key + key2;
+						string key = i2 + "-" + (index - 1000);
 
-						if(pForm.finder.Samples.Contains(key3))
+						if(pForm.finder.Samples.Contains(key))
 						{
-							sample_data sampledata = (sample_data)pForm.finder.Samples[key3];
+							sample_data sampledata = (sample_data)pForm.finder.Samples[key];
 							int[] measuresize = sampledata.measuresize;
 							for (int i3 = 0; i3 < 9; i3++)
 							{
@@ -589,8 +587,8 @@ namespace mivoTro
 			pForm.samples_inuse.WaitOne();
 			foreach (string key in pForm.samples.Keys)
 			{	
-				Trial TLV = (Trial)pForm.samples[key];
-				TLV.slice_level = eval_level;
+				Trial trial = (Trial)pForm.samples[key];
+				trial.slice_level = eval_level;
 			}
 			pForm.samples_inuse.ReleaseMutex();
 
@@ -641,13 +639,13 @@ namespace mivoTro
 			StringFormat f = new StringFormat();
 			f.LineAlignment = StringAlignment.Near;
 
-			int m_y = (int)(5 * height / 100);
-			int m_x = (int)(5 * width / 100);
+			int m_y = 5 * height / 100;
+			int m_x = 5 * width / 100;
 			if (m_y == 0) m_y = 1;
 			if (m_x == 0) m_x = 1;
 
-			int w = height - 4 * m_y;
-			int h = width - 3 * m_x;
+			int h = height - 4 * m_y;
+			int w = width - 3 * m_x;
 
 			g.DrawLine(p, new Point(2*m_x,height-3*m_y), new Point(width-1*m_x, height-3*m_y));
 			g.DrawLine(p, new Point(width-1*m_x,height-3*m_y), new Point(width-1*m_x, 1*m_y));
@@ -692,8 +690,8 @@ namespace mivoTro
 					min_y = min_focus[eval_level];
 				}
 
-				double yrate = (double)w / ((max_y != min_y) ?(max_y - min_y) : 1);
-				double xrate = (double)h / ((max_pos != min_pos) ?(max_pos - min_pos) : 1);
+				double yrate = (double)h / ((max_y != min_y) ?(max_y - min_y) : 1);
+				double xrate = (double)w / ((max_pos != min_pos) ?(max_pos - min_pos) : 1);
 				
 				c.Dispose(); c = new Font("Arial", m_y / 2.0F);
 
@@ -802,11 +800,11 @@ namespace mivoTro
 			if (pForm.samples.Count == 0) return;
 			if (!pForm.samples.Contains(key)) return;
 
-			Trial TLV = (Trial)pForm.samples[key];
+			Trial trial = (Trial)pForm.samples[key];
 			if (on)
-				TLV.Tpbox.BorderStyle = BorderStyle.Fixed3D;
+				trial.Tpbox.BorderStyle = BorderStyle.Fixed3D;
 			else
-				TLV.Tpbox.BorderStyle = BorderStyle.None;
+				trial.Tpbox.BorderStyle = BorderStyle.None;
 
 		}
 
@@ -820,10 +818,10 @@ namespace mivoTro
 
 			foreach (string key in pForm.samples.Keys)
 			{
-				Trial TLV = (Trial)pForm.samples[key];
-				if (TLV.Tpath != pForm.filedia.FileName)
+				Trial trial = (Trial)pForm.samples[key];
+				if (trial.Tpath != pForm.filedia.FileName)
 				{
-					double p = Math.Abs(TLV.Tposition - focusHere);
+					double p = Math.Abs(trial.Tposition - focusHere);
 					if (p < focus_diff)
 					{
 						focus_diff = p;

@@ -8,12 +8,12 @@ using forUNIVclicker;
 namespace mivoTro
 {
 	/// <summary>
-	/// NewWindow の概要の説明です。
+	/// Sample の概要の説明です。
 	/// </summary>
 	public class Sample : System.Windows.Forms.Form
 	{
 
-		internal System.Windows.Forms.Label conrtol_sample;
+		internal System.Windows.Forms.Label control_sample;
         /// <summary> 必要なデザイナ変数です。 </summary>
 		private System.ComponentModel.IContainer components = null;
 		public sample_Click  sampleClick=null;
@@ -40,15 +40,15 @@ namespace mivoTro
         public void chage_size(RECT R ,string text){
             this.ClientSize = new Size( (R.Right-R.Left)/2 ,(R.Bottom-R.Top-SystemInformation.CaptionHeight )/2 );
             this.Text="["+text+"]";
-            this.conrtol_sample.Visible=false;
+            this.control_sample.Visible=false;
             this.Visible=true;
         }
 		public void chage_point(RECT R, int no)
 		{
-            this.conrtol_sample.Location = new Point( R.Left / 2, R.Top / 2 );
-			this.conrtol_sample.Size = new Size( (R.Right-R.Left)/2 ,(R.Bottom-R.Top )/2);
-            this.conrtol_sample.Text = no.ToString();
-            this.conrtol_sample.Visible=true;
+            this.control_sample.Location = new Point( R.Left / 2, R.Top / 2 );
+			this.control_sample.Size = new Size( (R.Right-R.Left)/2 ,(R.Bottom-R.Top )/2);
+            this.control_sample.Text = no.ToString();
+            this.control_sample.Visible=true;
         }
 		public void add_control(RECT R, int no)
         {
@@ -58,13 +58,13 @@ namespace mivoTro
 			lb.Name="lc"+no;
 			lb.Click += new EventHandler(control_sample_Click);
 			lb.Size = new Size( (R.Right-R.Left)/2 ,(R.Bottom-R.Top )/2);
-			lb.Font= conrtol_sample.Font;
-			lb.TextAlign = conrtol_sample.TextAlign;
+			lb.Font= control_sample.Font;
+			lb.TextAlign = control_sample.TextAlign;
 			lb.Text = no.ToString();
 
 			this.Controls.Add( lb );
 			lb.BringToFront();
-			this.conrtol_sample.BringToFront();
+			this.control_sample.BringToFront();
 		}
         public void remove_control(int no)
         {
@@ -90,21 +90,21 @@ namespace mivoTro
 
         private void InitializeComponent()
         {
-            conrtol_sample = new Label();
+            control_sample = new Label();
             this.SuspendLayout();
             //
-            // conrtol_sample
+            // control_sample
             //
-            conrtol_sample.BackColor = Color.Salmon;
-            conrtol_sample.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            conrtol_sample.Font = new Font("ＭＳ Ｐゴシック", 6F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
-            conrtol_sample.Location = new Point(244, 29);
-            conrtol_sample.Name = "conrtol_sample";
-            conrtol_sample.Size = new Size(33, 31);
-            conrtol_sample.TabIndex = 0;
-            conrtol_sample.Text = "no";
-            conrtol_sample.TextAlign = ContentAlignment.MiddleCenter;
-            conrtol_sample.Visible = false;
+            control_sample.BackColor = Color.Salmon;
+            control_sample.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+            control_sample.Font = new Font("ＭＳ Ｐゴシック", 6F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
+            control_sample.Location = new Point(244, 29);
+            control_sample.Name = "control_sample";
+            control_sample.Size = new Size(33, 31);
+            control_sample.TabIndex = 0;
+            control_sample.Text = "no";
+            control_sample.TextAlign = ContentAlignment.MiddleCenter;
+            control_sample.Visible = false;
             //
             // Sample
             //
@@ -112,7 +112,7 @@ namespace mivoTro
             this.BackColor = System.Drawing.Color.White;
             this.ClientSize = new Size(288, 262);
             this.ControlBox = false;
-            this.Controls.Add(this.conrtol_sample);
+            this.Controls.Add(this.control_sample);
             this.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.MaximizeBox = false;

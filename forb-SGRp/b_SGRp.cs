@@ -151,21 +151,17 @@ namespace mivoTro
         private void set_settings()
         {
             URL.Text = setting.server;
-            ListenPort.Value = (decimal)setting.port;
+            ListenPort.Value = setting.port;
             IP_V6.Checked = setting.IP_V6;
         }
 
         private bool is_there()
         {
-            byte[] b = new byte[256];
-
             error_code = 0;
             IPAddress ipaddress = null;
             try
             {
-                IPAddress[] ipaddresss;
-                ipaddresss = Dns.GetHostAddresses(URL.Text);
-                ipaddress = select_IP(ipaddresss, IP_V6.Checked);
+                ipaddress = select_IP(Dns.GetHostAddresses(URL.Text), IP_V6.Checked);
             }
             catch { }
             if (ipaddress == null)
@@ -320,26 +316,18 @@ namespace mivoTro
 
         private bool FocusSample()
         {
-            String command;
             if (!error_check()) return false;
 
             if (!connected) return false;
-            {
-                command = "FocusSample";
-                return send_and_rec(command);
-            }
+            return send_and_rec("FocusSample");
         }
 
         private bool LiveSample()
         {
-            String command;
-
             if (!error_check()) return false;
 
             if (!connected) return false;
-
-            command = "LiveSample";
-            return send_and_rec(command);
+            return send_and_rec("LiveSample");
         }
 
         private bool send_and_rec(String command)

@@ -1,7 +1,3 @@
-using System.Windows.Forms;
-using UsbLibrary;
-using System.Security.Permissions;
-
 namespace UsbLibrary
 {
     public delegate void DataRecievedEventHandler(object sender, DataRecievedEventArgs args);
