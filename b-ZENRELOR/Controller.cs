@@ -147,7 +147,7 @@ namespace mivoTro
 
   private void translate_texts()
   {
-    Text = pForm.LC.get_massage(Text);
+    Text = pForm.LC.get_message(Text);
 
     pForm.LC.convert(Controls, null);
   }
@@ -1906,7 +1906,7 @@ namespace mivoTro
 
       if (e.CloseReason != CloseReason.WindowsShutDown && setval.is_org)
       {
-        message = pForm.LC.get_massage("フォーカスデバイスのホールドを解除しますか？");
+        message = pForm.LC.get_message("フォーカスデバイスのホールドを解除しますか？");
         if (MessageBox.Show(message, this.Text,
           MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
         {
@@ -1938,7 +1938,7 @@ namespace mivoTro
       if (!getdevice)
       {
         draw_LCD();
-        MessageBox.Show(pForm.LC.get_massage("コントローラが接続されていません。"));
+        MessageBox.Show(pForm.LC.get_message("コントローラが接続されていません。"));
       }
     }
     return getdevice;
@@ -2160,7 +2160,7 @@ namespace mivoTro
             {
               string m;
 
-              m = pForm.LC.get_massage("フォーカスデバイスの原点検出をしますか？");
+              m = pForm.LC.get_message("フォーカスデバイスの原点検出をしますか？");
               if (MessageBox.Show(m, this.Text,
                 MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
               {
@@ -2391,7 +2391,7 @@ namespace mivoTro
     {
       if (CWpush == true) CWpush = false;
       if (CCWpush == true) CCWpush = false;
-      if (MessageBox.Show(pForm.LC.get_massage("機構によっては、脱調する可能性があります。続行しますか？"), this.Text,
+      if (MessageBox.Show(pForm.LC.get_message("機構によっては、脱調する可能性があります。続行しますか？"), this.Text,
         MessageBoxButtons.YesNo) == DialogResult.No) return 0;
     }
 
@@ -2691,9 +2691,9 @@ namespace mivoTro
         release_thread.Start();
       }
       else if (pForm.Originalpicture == false)
-        MessageBox.Show(pForm.LC.get_massage("基準画像がありません。指定してから起動してください。"), this.Text);
+        MessageBox.Show(pForm.LC.get_message("基準画像がありません。指定してから起動してください。"), this.Text);
       else
-        MessageBox.Show(pForm.LC.get_massage("原点がありません。原点検出を実行してください。"));
+        MessageBox.Show(pForm.LC.get_message("原点がありません。原点検出を実行してください。"));
     }
   }
 
@@ -2717,7 +2717,7 @@ namespace mivoTro
         data = new byte[] { (byte)USBcmd.Auto };
         if (send_data(data) != 0)
           return;
-        SampleStart.Text = pForm.LC.get_massage("サンプル停止");
+        SampleStart.Text = pForm.LC.get_message("サンプル停止");
         SampleStart.BackColor = Color.DarkRed;
         SampleStart.Refresh();
         pForm.eval_success = false;
@@ -2727,7 +2727,7 @@ namespace mivoTro
       {
         data = new byte[] { (byte)USBcmd.Manual };
         send_data(data);
-        SampleStart.Text = pForm.LC.get_massage("サンプル開始");
+        SampleStart.Text = pForm.LC.get_message("サンプル開始");
         SampleStart.BackColor = Color.Gray;
         SampleStart.Refresh();
       }
@@ -2764,7 +2764,7 @@ namespace mivoTro
     string msg = "";
 
     if (!getdevice)
-      msg = pForm.LC.get_massage("*コントローラ*%r%n未接続");
+      msg = pForm.LC.get_message("*コントローラ*%r%n未接続");
     else
     {
       scanwidth = (int)((double)this.scanwidth.Value / mmpp);
@@ -2834,7 +2834,7 @@ namespace mivoTro
 
   private void PresetHere_Click(object sender, System.EventArgs e)
   {
-    if (MessageBox.Show(pForm.LC.get_massage("プリセット位置を変更しても良いですか？"), this.Text,
+    if (MessageBox.Show(pForm.LC.get_message("プリセット位置を変更しても良いですか？"), this.Text,
       MessageBoxButtons.YesNo) == DialogResult.Yes)
     {
       setval.preset[which_selected()] = setval.current_position;
@@ -2910,8 +2910,8 @@ namespace mivoTro
     }
     catch
     {
-      MessageBox.Show(pForm.LC.get_massage("設定に矛盾があります。（分解能の値に異常の可能性）") 
-        + "\r\n" + pForm.LC.get_massage("続行すると危険です！ 直ちに訂正してください。"), this.Text);
+      MessageBox.Show(pForm.LC.get_message("設定に矛盾があります。（分解能の値に異常の可能性）") 
+        + "\r\n" + pForm.LC.get_message("続行すると危険です！ 直ちに訂正してください。"), this.Text);
     }
   }
 
@@ -2925,7 +2925,7 @@ namespace mivoTro
 
   private void Set2_Click(object sender, System.EventArgs e)
   {
-    if (MessageBox.Show(pForm.LC.get_massage("変更しても良いですか？"), this.Text,
+    if (MessageBox.Show(pForm.LC.get_message("変更しても良いですか？"), this.Text,
       MessageBoxButtons.YesNo) == DialogResult.Yes)
     {
       setval.immpp = (int)(step_unit.Value * 1000);
@@ -2996,7 +2996,7 @@ namespace mivoTro
   {
     int res = int.MinValue;
 
-    if (SampleStart.Text != pForm.LC.get_massage("サンプル停止") && !AUTO)
+    if (SampleStart.Text != pForm.LC.get_message("サンプル停止") && !AUTO)
     {
       double e, v;
       if (test) e = test_P;
@@ -3041,7 +3041,7 @@ namespace mivoTro
         evalpoint = pForm.get_mean_focus(out v);
         if (evalpoint == double.MinValue)
         {
-          MessageBox.Show(pForm.LC.get_massage("オートフォーカスに失敗しました。"), this.Text);
+          MessageBox.Show(pForm.LC.get_message("オートフォーカスに失敗しました。"), this.Text);
           return;
         }
       }
@@ -3049,7 +3049,7 @@ namespace mivoTro
       {
         if (pForm.Graph == null)
         {
-          MessageBox.Show(pForm.LC.get_massage("フォーカス評価画面が開いていません。"), this.Text);
+          MessageBox.Show(pForm.LC.get_message("フォーカス評価画面が開いていません。"), this.Text);
           return;
         }
         evalpoint = pForm.Graph.focusHere;
@@ -3058,7 +3058,7 @@ namespace mivoTro
     tmp = position2step(evalpoint);
     if (tmp < 0 || setval.span - margin() < tmp)
     {
-      MessageBox.Show(pForm.LC.get_massage("フォーカス位置が不正です。"), this.Text);
+      MessageBox.Show(pForm.LC.get_message("フォーカス位置が不正です。"), this.Text);
       return;
     }
     if (send_move(tmp) == 0)
@@ -3072,7 +3072,7 @@ namespace mivoTro
       }
       if (i > 0) return;
     }
-    MessageBox.Show(pForm.LC.get_massage("評価位置への移動に失敗しました。"), this.Text);
+    MessageBox.Show(pForm.LC.get_message("評価位置への移動に失敗しました。"), this.Text);
   }
 
   private void scanwidth_ValueChanged(object sender, System.EventArgs e)
@@ -3144,7 +3144,7 @@ namespace mivoTro
       }
       if (!setting2_loaded)
       {
-        MessageBox.Show(pForm.LC.get_massage("コントローラの応答がありません。"));
+        MessageBox.Show(pForm.LC.get_message("コントローラの応答がありません。"));
         return;
       }
       Setting2 f = new Setting2(this);

@@ -20,7 +20,7 @@ namespace mivoTro
 		{
 			InitializeComponent();
 			pForm = F;
-			Text = pForm.LC.get_massage(Text);
+			Text = pForm.LC.get_message(Text);
 			try
 			{
 				using (Image img = Image.FromFile(pForm.currentfile))

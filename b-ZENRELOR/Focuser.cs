@@ -122,12 +122,12 @@ namespace mivoTro
 			LC = new mivoTro.Language();
 			string Datf;
 
-			Datf = "garvilor.dat";
+			Datf = "Language.dat";
 			if(!File.Exists(Datf))
 				Datf = "..\\common\\"+Datf;
 
 			if(File.Exists(Datf))
-				LC.load_massage(Datf);
+				LC.load_message(Datf);
 
 			PCset = new mivoTro.PCsetting();
 			OEMid = get_configuration();
@@ -168,7 +168,7 @@ namespace mivoTro
 
         private void translate_texts()
         {
-            Text = LC.get_massage(Text);
+            Text = LC.get_message(Text);
             LC.convert(Controls, toolTip1);
             LC.convert3(mainMenu1.MenuItems, true);
             LC.convert2(toolStrip1.Items, false);
@@ -628,8 +628,8 @@ namespace mivoTro
 			string msg =  LC.current_language == "ja" ? 
 				Text + 
 				" " + 
-				LC.get_massage("を終了しますか？") :
-				LC.get_massage("を終了しますか？") +
+				LC.get_message("を終了しますか？") :
+				LC.get_message("を終了しますか？") +
 				" " + 
 				Text + 
 				"?";
@@ -760,7 +760,7 @@ namespace mivoTro
             FileInfo fileinfo = null;
             if (File.Exists(file) == false)
             {
-                MessageBox.Show(file + "\r\n" + LC.get_massage("指定されたファイルがありません。"), Btitle);
+                MessageBox.Show(file + "\r\n" + LC.get_message("指定されたファイルがありません。"), Btitle);
                 return null;
             }
             try
@@ -773,7 +773,7 @@ namespace mivoTro
                 return null;
             }
             if (check_file_stable(fileinfo) == false) return null;
-            toolStripTextBox1.Text = LC.get_massage("画像ロード中");
+            toolStripTextBox1.Text = LC.get_message("画像ロード中");
             Application.DoEvents();
             string mes;
             while (true)
@@ -821,14 +821,14 @@ namespace mivoTro
                 switch (filetype)
                 {
                     case 2:
-                        mes = LC.get_massage("このFITSファイルは読込み不能です。");
+                        mes = LC.get_message("このFITSファイルは読込み不能です。");
                         break;
                     case 3:
-                        mes = LC.get_massage("このRAW画像は読込み不能です。") + "\r\n" +
-                              LC.get_massage("該当するCODECがインストールされている事を確認してください。");
+                        mes = LC.get_message("このRAW画像は読込み不能です。") + "\r\n" +
+                              LC.get_message("該当するCODECがインストールされている事を確認してください。");
                         break;
                     default:
-                        mes = LC.get_massage("この画像ファイルの読込みに失敗しました。");
+                        mes = LC.get_message("この画像ファイルの読込みに失敗しました。");
                         break;
                 }
                 MessageBox.Show(file + "\r\n" + mes, Btitle);
@@ -878,7 +878,7 @@ namespace mivoTro
 					}
 					else
 					{
-						string mes = LC.get_massage("画像の取得に失敗しました。");
+						string mes = LC.get_message("画像の取得に失敗しました。");
 						MessageBox.Show(currentfile + "\r\n" + mes, Btitle);
 					}
 				}
@@ -1372,7 +1372,7 @@ namespace mivoTro
 				}
 				if(Directory.Exists(PCset.current.target_folder)) filedia.InitialDirectory = PCset.current.target_folder; 
 				filedia.Multiselect = false;
-				filedia.Title = LC.get_massage("基準になる画像を選択して下さい。");
+				filedia.Title = LC.get_message("基準になる画像を選択して下さい。");
 				if(filedia.ShowDialog() != DialogResult.OK)
                 {
                     toolStripButton1.Enabled = true;
@@ -1976,43 +1976,43 @@ namespace mivoTro
 			if(mainbitmap != null && originalpicture.Visible)
 			{
 				if(PCset.current.autofocus && !capture_start)
-					contextMenu1.MenuItems.Add(LC.get_massage("ファインダー設定"), new EventHandler(this.open_finder));
+					contextMenu1.MenuItems.Add(LC.get_message("ファインダー設定"), new EventHandler(this.open_finder));
 				if(Loupe == null || (Loupe != null && !Loupe.Visible))
-					contextMenu1.MenuItems.Add(LC.get_massage("ルーペを開く"), new EventHandler(this.open_loupe));
+					contextMenu1.MenuItems.Add(LC.get_message("ルーペを開く"), new EventHandler(this.open_loupe));
 				if(Loupe != null && Loupe.Visible)
 				{
-					contextMenu1.MenuItems.Add(LC.get_massage("ルーペを閉じる"), new EventHandler(this.open_loupe));
+					contextMenu1.MenuItems.Add(LC.get_message("ルーペを閉じる"), new EventHandler(this.open_loupe));
 					if(!PCset.current.showgraph)
-						contextMenu1.MenuItems.Add(LC.get_massage("ルーペにグラフ付ける"), new EventHandler(this.graph_onoff));
+						contextMenu1.MenuItems.Add(LC.get_message("ルーペにグラフ付ける"), new EventHandler(this.graph_onoff));
 					else
-						contextMenu1.MenuItems.Add(LC.get_massage("ルーペにグラフ付けない"), new EventHandler(this.graph_onoff));
+						contextMenu1.MenuItems.Add(LC.get_message("ルーペにグラフ付けない"), new EventHandler(this.graph_onoff));
 					if(!PCset.current.usecentering)
-						contextMenu1.MenuItems.Add(LC.get_massage("センタリングを使用"), new EventHandler(this.use_centering));
+						contextMenu1.MenuItems.Add(LC.get_message("センタリングを使用"), new EventHandler(this.use_centering));
 					else
 					{
-						contextMenu1.MenuItems.Add(LC.get_massage("センタリングを使用しない"), new EventHandler(this.use_centering));
+						contextMenu1.MenuItems.Add(LC.get_message("センタリングを使用しない"), new EventHandler(this.use_centering));
 						if(PCset.current.darkpoint)
-							contextMenu1.MenuItems.Add(LC.get_massage("輝点を使用"), new EventHandler(this.dark_point));
+							contextMenu1.MenuItems.Add(LC.get_message("輝点を使用"), new EventHandler(this.dark_point));
 						else
-							contextMenu1.MenuItems.Add(LC.get_massage("暗点を使用"), new EventHandler(this.dark_point));
+							contextMenu1.MenuItems.Add(LC.get_message("暗点を使用"), new EventHandler(this.dark_point));
 						if(PCset.current.usebrightest)
-							contextMenu1.MenuItems.Add(LC.get_massage("単純輝度重心"), new EventHandler(this.brightest_point));
+							contextMenu1.MenuItems.Add(LC.get_message("単純輝度重心"), new EventHandler(this.brightest_point));
 						else
-							contextMenu1.MenuItems.Add(LC.get_massage("最輝点周りの輝度重心"), new EventHandler(this.brightest_point));
+							contextMenu1.MenuItems.Add(LC.get_message("最輝点周りの輝度重心"), new EventHandler(this.brightest_point));
 					}
 				}
 				if(mainbitmap != null && capture_start == false)
-					contextMenu1.MenuItems.Add(LC.get_massage("キャプチャ開始"), new EventHandler(this.capturestart));
+					contextMenu1.MenuItems.Add(LC.get_message("キャプチャ開始"), new EventHandler(this.capturestart));
 			}
 			if(capture_start)
 			{
-				contextMenu1.MenuItems.Add(LC.get_massage("キャプチャ終了"), new EventHandler(this.capturestart));
+				contextMenu1.MenuItems.Add(LC.get_message("キャプチャ終了"), new EventHandler(this.capturestart));
 				if(addgraph)
-					contextMenu1.MenuItems.Add(LC.get_massage("付加グラフの消去"), new EventHandler(this.clear_graph));
+					contextMenu1.MenuItems.Add(LC.get_message("付加グラフの消去"), new EventHandler(this.clear_graph));
 				else
-					contextMenu1.MenuItems.Add(LC.get_massage("グラフの付加"), new EventHandler(this.add_graph));
+					contextMenu1.MenuItems.Add(LC.get_message("グラフの付加"), new EventHandler(this.add_graph));
 				if(originalpicture.Visible)
-					contextMenu1.MenuItems.Add(LC.get_massage("元画像を閉じる"), new EventHandler(this.close_original));
+					contextMenu1.MenuItems.Add(LC.get_message("元画像を閉じる"), new EventHandler(this.close_original));
 			}
 		}
 
@@ -2043,12 +2043,12 @@ namespace mivoTro
 			{
 				Loupe.Show();
 				Scope();
-				toolStripButton6.Text = LC.get_massage("ルーペを閉じる");
+				toolStripButton6.Text = LC.get_message("ルーペを閉じる");
 			}
 			else
 			{
 				Loupe.Hide();
-				toolStripButton6.Text = LC.get_massage("ルーペを開く");
+				toolStripButton6.Text = LC.get_message("ルーペを開く");
 			}
 		}
 
@@ -2178,8 +2178,8 @@ namespace mivoTro
 						originalpicture.Visible = false;
 						capturepanel.Visible = true;
 					}
-					toolStripButton2.Text       = LC.get_massage("キャプチャ停止");
-					toolStripTextBox2.Text      = LC.get_massage("キャプチャ中");
+					toolStripButton2.Text       = LC.get_message("キャプチャ停止");
+					toolStripTextBox2.Text      = LC.get_message("キャプチャ中");
 					block_buttons(false);
                 }
                 Scan_interval.Start();
@@ -2213,7 +2213,7 @@ namespace mivoTro
 				pc = wc;
 				ss = wss;
 				reset_this_size();
-				toolStripButton2.Text       = LC.get_massage("キャプチャ開始");
+				toolStripButton2.Text       = LC.get_message("キャプチャ開始");
 				toolStripTextBox2.Text      = "";
 				block_buttons(true);
 				Scope();
@@ -2545,7 +2545,7 @@ namespace mivoTro
 		}
 		internal string setting_menu_control_text(bool open)
 		{
-			string text = LC.get_massage(open ? "電動フォーカスI/Fを開く" : "電動フォーカスI/Fを閉じる");
+			string text = LC.get_message(open ? "電動フォーカスI/Fを開く" : "電動フォーカスI/Fを閉じる");
 			setting_menu_control.Text = text;
 			toolStripButton4.Text = text;
 			return text;
@@ -2574,7 +2574,7 @@ namespace mivoTro
 		}
 		internal string setting_menu_control2_text(bool open)
 		{
-			string text = LC.get_massage(open ? "フォーカス評価を開く" : "フォーカス評価を閉じる");
+			string text = LC.get_message(open ? "フォーカス評価を開く" : "フォーカス評価を閉じる");
 			setting_menu_control2.Text = text;
 			toolStripButton5.Text = text;
 			return text;
@@ -2601,7 +2601,7 @@ namespace mivoTro
 		}
 		internal string setting_menu_control4_text(bool open)
 		{
-			return LC.get_massage(open ? "エグジフ・ビュアーを開く" : "エグジフ・ビュアーを閉じる");
+			return LC.get_message(open ? "エグジフ・ビュアーを開く" : "エグジフ・ビュアーを閉じる");
 		}
 
         internal void setting_menu_control5_Click(object sender, System.EventArgs e)
@@ -2626,7 +2626,7 @@ namespace mivoTro
 		}
 		internal string setting_menu_control5_text(bool open)
 		{
-			string text = LC.get_massage(open ? "フォーカス解析を開く" : "フォーカス解析を閉じる");
+			string text = LC.get_message(open ? "フォーカス解析を開く" : "フォーカス解析を閉じる");
 			setting_menu_control5.Text = text;
 			toolStripButton7.Text = text;
 			return text;
@@ -2658,7 +2658,7 @@ namespace mivoTro
 			if(!DI.Exists) return;
 			if(MessageBox.Show(
 				DI.ToString() + " " + 
-				LC.get_massage("全てのファイルを削除して良いですか？"),
+				LC.get_message("全てのファイルを削除して良いですか？"),
 				Btitle, 
 				MessageBoxButtons.YesNo) != DialogResult.Yes) return;
 			FileInfo[] FIs = DI.GetFiles("*.*");
@@ -2692,7 +2692,7 @@ namespace mivoTro
 		}
 		internal string setting_menu_form_text(bool open)
 		{
-			string text = LC.get_massage(open ? "設定画面を開く" : "設定画面を閉じる");
+			string text = LC.get_message(open ? "設定画面を開く" : "設定画面を閉じる");
 			setting_menu_form.Text = text;
 			toolStripButton3.Text = text;
 			return text;

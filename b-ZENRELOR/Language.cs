@@ -11,12 +11,12 @@ namespace mivoTro
 	/// 表示言語の切り替え
 	/// </summary>
 	/// <remarks>
-	/// garvilor.dat : 一行に「日本語キー[TAB]英語」
+	/// Language.dat : 一行に「日本語キー[TAB]英語」
 	/// 日本語環境ではキーをそのまま、それ以外では英語を返す。
 	/// </remarks>
 	public class Language
 	{
-		private static Hashtable massages = new Hashtable();
+		private static Hashtable messages = new Hashtable();
 		private static bool loaded = false;
 
 		public Language()
@@ -34,22 +34,22 @@ namespace mivoTro
 		/// <summary>
 		/// メッセージファイルの読込み
 		/// </summary>
-		public void load_massage(string path)
+		public void load_message(string path)
 		{
-			lock (massages)
+			lock (messages)
 			{
-				massages.Clear();
+				messages.Clear();
 				foreach (string line in File.ReadAllLines(path, Encoding.UTF8))
 				{
 					int tab = line.IndexOf('\t');
 					if (tab <= 0) continue;
-					massages[line.Substring(0, tab)] = line.Substring(tab + 1);
+					messages[line.Substring(0, tab)] = line.Substring(tab + 1);
 				}
 				loaded = true;
 			}
 		}
 
-		public string get_massage(string key)
+		public string get_message(string key)
 		{
 			return get_string(key);
 		}
@@ -60,10 +60,10 @@ namespace mivoTro
 		public static string get_string(string key)
 		{
 			if (key == null) return key;
-			if (!loaded && File.Exists("garvilor.dat")) new Language().load_massage("garvilor.dat");
+			if (!loaded && File.Exists("Language.dat")) new Language().load_message("Language.dat");
 			string ret = key;
-			if (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName != "ja" && massages.Contains(key))
-				ret = (string)massages[key];
+			if (CultureInfo.CurrentUICulture.TwoLetterISOLanguageName != "ja" && messages.Contains(key))
+				ret = (string)messages[key];
 			return ret.Replace("%r%n", "\r\n");
 		}
 
@@ -74,11 +74,11 @@ namespace mivoTro
 		{
 			foreach (Control c in controls)
 			{
-				c.Text = get_massage(c.Text);
+				c.Text = get_message(c.Text);
 				if (tip != null)
 				{
 					string t = tip.GetToolTip(c);
-					if (t != "") tip.SetToolTip(c, get_massage(t));
+					if (t != "") tip.SetToolTip(c, get_message(t));
 				}
 				convert(c.Controls, tip);
 			}
@@ -91,8 +91,8 @@ namespace mivoTro
 		{
 			foreach (ToolStripItem item in items)
 			{
-				item.Text = get_massage(item.Text);
-				item.ToolTipText = get_massage(item.ToolTipText);
+				item.Text = get_message(item.Text);
+				item.ToolTipText = get_message(item.ToolTipText);
 				if (sub && item is ToolStripDropDownItem)
 					convert2(((ToolStripDropDownItem)item).DropDownItems, sub);
 			}
@@ -105,7 +105,7 @@ namespace mivoTro
 		{
 			foreach (MenuItem item in items)
 			{
-				item.Text = get_massage(item.Text);
+				item.Text = get_message(item.Text);
 				if (sub) convert3(item.MenuItems, sub);
 			}
 		}

@@ -30,7 +30,7 @@ namespace mivoTro
 				(decimal)s.tension_offset, (decimal)s.tension_offset2 };
 			for (int i = 0; i < values.Length; i++)
 				settingform.set(values[i], (double)v[i]);
-			Text = ctrl.LC.get_massage(Text);
+			Text = ctrl.LC.get_message(Text);
 			ctrl.LC.convert(Controls, null);
 		}
 

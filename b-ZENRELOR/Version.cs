@@ -31,7 +31,7 @@ namespace mivoTro
 			}
 			else
 			{
-				Text = pForm.LC.get_massage(Text);
+				Text = pForm.LC.get_message(Text);
 				StartPosition = FormStartPosition.Manual;
 				moveTOposition();
 			}

@@ -29,7 +29,7 @@ namespace mivoTro
 			settingform.set(centerY, cs.finder_center.Y * 100);
 			settingform.set(dia_in, cs.finder_dia_in * 100);
 			settingform.set(dia_out, cs.finder_dia_out * 100);
-			Text = pForm.LC.get_massage(Text);
+			Text = pForm.LC.get_message(Text);
 			pForm.LC.convert(Controls, null);
 		}
 

@@ -17,7 +17,7 @@ namespace mivoTro
 		{
 			InitializeComponent();
 			pForm = F;
-			Text = pForm.LC.get_massage(Text);
+			Text = pForm.LC.get_message(Text);
 		}
 
 		protected override void Dispose(bool disposing)

@@ -52,7 +52,7 @@ namespace mivoTro
 
 		private void translate_texts()
 		{	
-			this.Text = pForm.LC.get_massage(this.Text);  
+			this.Text = pForm.LC.get_message(this.Text);  
 
 			pForm.LC.convert(this.Controls, null);
 			pForm.LC.convert2(contextMenu.Items, true);
@@ -314,18 +314,18 @@ namespace mivoTro
 			All = all;
 			this.auto = auto;
 			
-			string fg_ = pForm.LC.get_massage("フォーカス評価") + " ";
-			string sl_ = pForm.LC.get_massage("スライスレベル") + "=";
+			string fg_ = pForm.LC.get_message("フォーカス評価") + " ";
+			string sl_ = pForm.LC.get_message("スライスレベル") + "=";
 			
 			string font_name = "MS UI Gothic";
-			string position_str = pForm.LC.get_massage("撮影位置") + " (mm)";
-			string focus_str = pForm.LC.get_massage("実効面積") + " (pixels)";
+			string position_str = pForm.LC.get_message("撮影位置") + " (mm)";
+			string focus_str = pForm.LC.get_message("実効面積") + " (pixels)";
 
-			string measure = pForm.LC.get_massage("：実測値");
-			string approx = pForm.LC.get_massage("：推定値");
-			string focus_here = pForm.LC.get_massage("推定フォーカス位置");
-			string err_str = pForm.LC.get_massage("平均近似誤差") + " ";
-			string min_er = " " + pForm.LC.get_massage("最小誤差");
+			string measure = pForm.LC.get_message("：実測値");
+			string approx = pForm.LC.get_message("：推定値");
+			string focus_here = pForm.LC.get_message("推定フォーカス位置");
+			string err_str = pForm.LC.get_message("平均近似誤差") + " ";
+			string min_er = " " + pForm.LC.get_message("最小誤差");
 
 			int width = graphbox.ClientSize.Width;
 			int height = graphbox.ClientSize.Height;

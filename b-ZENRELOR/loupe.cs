@@ -21,7 +21,7 @@ namespace mivoTro
 			InitializeComponent();
 			pForm = F;
 			ClientSize = new Size(F.PCset.current.DEFloupe, F.PCset.current.DEFloupe);
-			Text = pForm.LC.get_massage(Text);
+			Text = pForm.LC.get_message(Text);
 			Hgraph = new Horizontal();
 			Vgraph = new Vertical();
 			Hgraph.Owner = this;

@@ -26,7 +26,7 @@ namespace mivoTro
 			pForm = F;
 			pForm.PS_pos = double.MaxValue;
 			position.Text = lastposition.ToString("##0.000");
-			Text = pForm.LC.get_massage(Text);
+			Text = pForm.LC.get_message(Text);
 			pForm.LC.convert(Controls, null);
 		}
 
@@ -114,7 +114,7 @@ namespace mivoTro
 			double p;
 			if (!double.TryParse(position.Text, out p))
 			{
-				message.Text = pForm.LC.get_massage("数値を入力してください。");
+				message.Text = pForm.LC.get_message("数値を入力してください。");
 				return;
 			}
 			pForm.PS_pos = p;

@@ -75,12 +75,12 @@ namespace mivoTro
 			setval = ctrl.setval;
 			if (!setval.is_org)
 			{
-				MessageBox.Show(ctrl.LC.get_massage("原点がありません。原点検出を実行してください。"));
+				MessageBox.Show(ctrl.LC.get_message("原点がありません。原点検出を実行してください。"));
 				return;
 			}
 			if (setval.is_shutter_open)
 			{
-				MessageBox.Show(ctrl.LC.get_massage("シャターが可動中です。終了するまで実行できません。"));
+				MessageBox.Show(ctrl.LC.get_message("シャターが可動中です。終了するまで実行できません。"));
 				return;
 			}
 			sampling_seq = true;
@@ -134,7 +134,7 @@ namespace mivoTro
 							Thread.Sleep(100);
 							if (Timeout-- <= 0)
 							{
-								MessageBox.Show(ctrl.LC.get_massage("シャッター動作不良"));
+								MessageBox.Show(ctrl.LC.get_message("シャッター動作不良"));
 								break;
 							}
 						}
@@ -151,7 +151,7 @@ namespace mivoTro
 								setval = ctrl.setval;
 								if (Timeout-- <= 0)
 								{
-									MessageBox.Show(ctrl.LC.get_massage("シャッター・オープン確認待ちタイムアウト") + "\r\n" + setval.is_shutter_open.ToString());
+									MessageBox.Show(ctrl.LC.get_message("シャッター・オープン確認待ちタイムアウト") + "\r\n" + setval.is_shutter_open.ToString());
 									break;
 								}
 							}
@@ -178,7 +178,7 @@ namespace mivoTro
 								setval = ctrl.setval;
 								if (Timeout-- <= 0)
 								{
-									MessageBox.Show(ctrl.LC.get_massage("シャッター・クローズ確認待ちタイムアウト") + "\r\n" + setval.is_shutter_open.ToString());
+									MessageBox.Show(ctrl.LC.get_message("シャッター・クローズ確認待ちタイムアウト") + "\r\n" + setval.is_shutter_open.ToString());
 									break;
 								}
 							}
@@ -212,7 +212,7 @@ namespace mivoTro
 									{
 										if (ctrl.pForm.Graph == null)
 										{
-											MessageBox.Show(ctrl.LC.get_massage("フォーカス評価画面が開いていません。"), ctrl.Text);
+											MessageBox.Show(ctrl.LC.get_message("フォーカス評価画面が開いていません。"), ctrl.Text);
 											break;
 										}
 										P = ctrl.pForm.Graph.focusHere;
@@ -222,7 +222,7 @@ namespace mivoTro
 										P = ctrl.pForm.get_mean_focus(out S);
 										if (P == double.MinValue)
 										{
-											MessageBox.Show(ctrl.LC.get_massage("オートフォーカスに失敗しました。"), ctrl.Text);
+											MessageBox.Show(ctrl.LC.get_message("オートフォーカスに失敗しました。"), ctrl.Text);
 											break;
 										}
 									}
@@ -230,7 +230,7 @@ namespace mivoTro
 								startP = ctrl.position2step(P);
 								if (startP < 0 || setval.span - ctrl.margin() < startP)
 								{
-									MessageBox.Show(ctrl.LC.get_massage("フォーカス位置が不正です。"), ctrl.Text);
+									MessageBox.Show(ctrl.LC.get_message("フォーカス位置が不正です。"), ctrl.Text);
 									break;
 								}
 								ctrl.pForm.eval_success = true;
@@ -297,7 +297,7 @@ namespace mivoTro
 			if (isActive())
 			{
 				string msg = "\r\ntarget:" + target.ToString() + " - actual:" + setval.current_position.ToString();
-				MessageBox.Show(ctrl.LC.get_massage("移動に失敗しました。") + msg, ctrl.Text);
+				MessageBox.Show(ctrl.LC.get_message("移動に失敗しました。") + msg, ctrl.Text);
 			}
 		}
 		bool is_nearby(int p1, int p2) {

@@ -51,9 +51,9 @@ namespace mivoTro
 				{
 					byte[] body = wait_answer(start);
 					if (body == null)
-						msg = ctrl.LC.get_massage("コントローラの応答がありません。");
+						msg = ctrl.LC.get_message("コントローラの応答がありません。");
 					else if (body.Length == 0 || body[0] != 0)
-						msg = ctrl.LC.get_massage("コマンドが失敗しました。");
+						msg = ctrl.LC.get_message("コマンドが失敗しました。");
 				}
 				// 窓のスレッドで (Mono では Load 中のフォームの InvokeRequired が false)
 				if (setLCD != null) ctrl.BeginInvoke(setLCD, new object[] { msg });

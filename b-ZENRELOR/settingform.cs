@@ -64,7 +64,7 @@ namespace mivoTro
 			releaseAddin.Items.Add("none");
 			foreach (string dll in exShutter.get_list(exe_folder(), "IRelease")) releaseAddin.Items.Add(dll);
 			releaseAddin.SelectedItem = releaseAddin.Items.Contains(cs.releaseAddin) ? cs.releaseAddin : "none";
-			Text = pForm.LC.get_massage(Text);
+			Text = pForm.LC.get_message(Text);
 			pForm.LC.convert(Controls, null);
 		}
 

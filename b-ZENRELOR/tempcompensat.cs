@@ -25,7 +25,7 @@ namespace mivoTro
 		{
 			InitializeComponent();
 			this.ctrl = ctrl;
-			Text = ctrl.LC.get_massage(Text);
+			Text = ctrl.LC.get_message(Text);
 			ctrl.LC.convert(Controls, null);
 			show_values();
 			update.Start();
@@ -135,10 +135,10 @@ namespace mivoTro
 		private void show_values()
 		{
 			PCsettings cs = ctrl.pForm.PCset.current;
-			temperature.Text = ctrl.setval.Temp.ToString("##0.0") + " " + ctrl.LC.get_massage("ﾟC");
+			temperature.Text = ctrl.setval.Temp.ToString("##0.0") + " " + ctrl.LC.get_message("ﾟC");
 			factor.Text = cs.TC_factor.ToString("0.000") + " / " + cs.TC_threshold.ToString("0.000") + " mm";
 			value.Text = ctrl.get_TCval().ToString("0.000") + " mm";
-			Start.Text = ctrl.LC.get_massage(ctrl.TCactive ? "補償停止" : "補償開始");
+			Start.Text = ctrl.LC.get_message(ctrl.TCactive ? "補償停止" : "補償開始");
 		}
 
 		private void Start_Click(object sender, EventArgs e)

@@ -35,7 +35,7 @@ namespace mivoTro.Tests
 		[Fact]
 		public void FindsTheDeviceAndItsOrigin()
 		{
-			Assert.Contains(TestSetup.Messages, m => m.Contains(f.LC.get_massage("フォーカスデバイスの原点検出をしますか？")));
+			Assert.Contains(TestSetup.Messages, m => m.Contains(f.LC.get_message("フォーカスデバイスの原点検出をしますか？")));
 			TestSetup.Pump(300);
 			Assert.Equal("0.000", TestSetup.Find<Label>(ctrl, "lcdP").Text);
 			Assert.Equal("GH", TestSetup.Find<Label>(ctrl, "lcdNF").Text);
@@ -113,7 +113,7 @@ namespace mivoTro.Tests
 			Assert.Equal(202, ctrl.send_move(500));
 			ctrl.send_data(new byte[] { (byte)Controller.USBcmd.Move, 0, 0, 1, 0 });
 			Label lcd = ctrl.lcdTEXT;
-			Assert.True(TestSetup.PumpUntil(() => lcd.Visible && lcd.Text == f.LC.get_massage("コマンドが失敗しました。"), 3000));
+			Assert.True(TestSetup.PumpUntil(() => lcd.Visible && lcd.Text == f.LC.get_message("コマンドが失敗しました。"), 3000));
 		}
 
 		[Fact]
@@ -122,7 +122,7 @@ namespace mivoTro.Tests
 			ctrl.USB.SpecifiedDevice.Dispose();								// the device stops answering
 			ctrl.send_data(new byte[] { (byte)Controller.USBcmd.Stop });
 			Label lcd = ctrl.lcdTEXT;
-			Assert.True(TestSetup.PumpUntil(() => lcd.Visible && lcd.Text == f.LC.get_massage("コントローラの応答がありません。"), 3000));
+			Assert.True(TestSetup.PumpUntil(() => lcd.Visible && lcd.Text == f.LC.get_message("コントローラの応答がありません。"), 3000));
 		}
 
 		[Fact]

@@ -48,11 +48,11 @@ namespace mivoTro.Tests
 		public void LanguageGivesEnglishOrTheKey()
 		{
 			Language lc = new Language();
-			lc.load_massage("garvilor.dat");
+			lc.load_message("Language.dat");
 			Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
-			Assert.Equal("Exit", lc.get_massage("終了"));
-			Assert.Equal("*Controller*\r\nnot connected", lc.get_massage("*コントローラ*%r%n未接続"));
-			Assert.Equal("未登録のキー", lc.get_massage("未登録のキー"));
+			Assert.Equal("Exit", lc.get_message("終了"));
+			Assert.Equal("*Controller*\r\nnot connected", lc.get_message("*コントローラ*%r%n未接続"));
+			Assert.Equal("未登録のキー", lc.get_message("未登録のキー"));
 			Thread.CurrentThread.CurrentUICulture = new CultureInfo("ja-JP");
 			Assert.Equal("終了", Language.get_string("終了"));
 			Assert.Equal("ja", lc.current_language);
