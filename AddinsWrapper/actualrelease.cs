@@ -57,7 +57,7 @@ namespace mivoTro
 		private static MethodInfo[] Methods = null;
 
 		//property data
-		private static PropertyInfo[] Propertys = null;
+		private static PropertyInfo[] Properties = null;
 
 		#region method
 		public actualrelease(string parent)
@@ -110,14 +110,14 @@ namespace mivoTro
 								catch { }
 							}
 
-							Propertys = new PropertyInfo[Enum.GetNames(typeof(property)).Length];
+							Properties = new PropertyInfo[Enum.GetNames(typeof(property)).Length];
 
 							//optain all method instance
 							foreach (property pt in Enum.GetValues(typeof(property)))
 							{
 								try
 								{
-									Propertys[(int)pt] = type.GetProperty(Enum.GetName(typeof(property), pt));
+									Properties[(int)pt] = type.GetProperty(Enum.GetName(typeof(property), pt));
 								}
 								catch { }
 							}
@@ -180,8 +180,8 @@ namespace mivoTro
 		{
 			get
 			{
-				if (instance != null && Propertys[(int)property.connect] != null)
-					return (bool)Propertys[(int)property.connect].GetValue(instance, null);
+				if (instance != null && Properties[(int)property.connect] != null)
+					return (bool)Properties[(int)property.connect].GetValue(instance, null);
 				return false;
 			}
 			set
@@ -196,8 +196,8 @@ namespace mivoTro
 					if (instance != null)
 						dispose();
 				}
-				if (instance != null && Propertys[(int)property.connect] != null)
-					Propertys[(int)property.connect].SetValue(instance, value, null);
+				if (instance != null && Properties[(int)property.connect] != null)
+					Properties[(int)property.connect].SetValue(instance, value, null);
 			}
 		}
 
@@ -241,7 +241,7 @@ namespace mivoTro
 				instance = null;
 				constructor = null;
 				Methods = null;
-				Propertys = null;
+				Properties = null;
 				assembly = null;
 			}
 		}
@@ -256,14 +256,14 @@ namespace mivoTro
 		{
 			get
 			{
-				if (instance != null && Propertys[(int)property.filter] != null)
-					return (int)Propertys[(int)property.filter].GetValue(instance, null);
+				if (instance != null && Properties[(int)property.filter] != null)
+					return (int)Properties[(int)property.filter].GetValue(instance, null);
 				return -1;
 			}
 			set
 			{
-				if (instance != null && Propertys[(int)property.filter] != null)
-					Propertys[(int)property.filter].SetValue(instance, value, null);
+				if (instance != null && Properties[(int)property.filter] != null)
+					Properties[(int)property.filter].SetValue(instance, value, null);
 			}
 		}
 
@@ -277,14 +277,14 @@ namespace mivoTro
 		{
 			get
 			{
-				if (instance != null && Propertys[(int)property.mylocation] != null)
-					return (System.Drawing.Point)Propertys[(int)property.mylocation].GetValue(instance, null);
+				if (instance != null && Properties[(int)property.mylocation] != null)
+					return (System.Drawing.Point)Properties[(int)property.mylocation].GetValue(instance, null);
 				return new System.Drawing.Point(0, 0);
 			}
 			set
 			{
-				if (instance != null && Propertys[(int)property.mylocation] != null)
-					Propertys[(int)property.mylocation].SetValue(instance, value, null);
+				if (instance != null && Properties[(int)property.mylocation] != null)
+					Properties[(int)property.mylocation].SetValue(instance, value, null);
 			}
 		}
 		#endregion

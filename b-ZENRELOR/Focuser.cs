@@ -663,11 +663,11 @@ namespace mivoTro
 			int no = 0;
 			Screen Oscreen = Screen.FromControl(F);
 			Screen[] screens = Screen.AllScreens;
-			string Odeviece = Oscreen.DeviceName;
-			Odeviece = Odeviece.Substring(0, Math.Min(12, Odeviece.Length));
+			string Odevice = Oscreen.DeviceName;
+			Odevice = Odevice.Substring(0, Math.Min(12, Odevice.Length));
 			for(no=0 ; no < screens.Length ; no++)
 			{
-				if(screens[no].DeviceName.StartsWith(Odeviece)) break;
+				if(screens[no].DeviceName.StartsWith(Odevice)) break;
 			}
 			return no;
 		}
@@ -1806,7 +1806,7 @@ namespace mivoTro
 							using(Font LND10 = new Font(FontFamily.GenericSansSerif, 10, FontStyle.Bold))
 							using(Font LND7 = new Font(FontFamily.GenericSansSerif, 7, FontStyle.Bold))
 							{
-								int ttest = finder.Samples.Count/finder.SampleScope.Length;
+								int images_per_scope = finder.Samples.Count/finder.SampleScope.Length;
 								foreach(sampleScope ss in finder.SampleScope)
 								{
 									if(ss.center.X > 0 && ss.center.Y > 0)
@@ -1824,7 +1824,7 @@ namespace mivoTro
 										midpos.Offset(0, -14);
 										g.DrawString((ss.no+1).ToString(), LND10, brush, midpos);
 										{
-											if(ttest > 2 && finder.OptimalLevel[ss.no] >= 0)
+											if(images_per_scope > 2 && finder.OptimalLevel[ss.no] >= 0)
 											{
 												int lvl = finder.OptimalLevel[ss.no];
 												double 	focus = ss.focus[lvl]; 
@@ -1839,7 +1839,7 @@ namespace mivoTro
 									}
 								}
 
-								if(ttest > 2)
+								if(images_per_scope > 2)
 								{
 									double errw;
 									double meanwk = get_mean_focus(out errw);

@@ -482,8 +482,8 @@ namespace mivoTro
 						}
 				
 						double o = 0 ;
-						double why = -b/(2*a);
-						if (a > 0 && min_pos - o <= why && why <= max_pos + o)
+						double vertex = -b/(2*a);
+						if (a > 0 && min_pos - o <= vertex && vertex <= max_pos + o)
 								error = Math.Sqrt(error)/(dataview.Count * ((max_focus[i] != min_focus[i]) ?(max_focus[i] - min_focus[i]) : 1));
 						else error = double.MaxValue;
 
@@ -707,7 +707,7 @@ namespace mivoTro
 				c.Dispose(); c = new Font("Arial", m_y / 2.0F);
 
 
-				bool kntd = false;
+				bool approx_drawn = false;
 
 				int bgn = all ? 0 : eval_level;
 				int end = all ? 9 : (eval_level+1);
@@ -719,7 +719,7 @@ namespace mivoTro
 					Point p_a_p = new Point(int.MinValue, int.MinValue);
 					Point p_a_n = new Point(0, 0);
 
-					kntd = false;
+					approx_drawn = false;
 
  					dataview.RowFilter = "slicelevel=" + i;
 					dataview.Sort = "position";
@@ -745,14 +745,14 @@ namespace mivoTro
 							if (p_a_p.X != int.MinValue && p_a_p.Y != int.MinValue)
 							{
 								g.DrawLine(p_a, p_a_p, p_a_n);
-								kntd = true;
+								approx_drawn = true;
 							}
 							g.DrawArc(p_a, new Rectangle(new Point(p_a_n.X - 2, p_a_n.Y - 2), new Size(4,4)), 0.0F, 360.0F);
 							p_a_p = p_a_n;
 						}
 					}
 				}
-				if (kntd)
+				if (approx_drawn)
 				{
 					if (a0 != 0)
 					{
