@@ -608,11 +608,10 @@ namespace mivoTro
 			string ifunc = "01";
 			Assembly  ASSEMBLY = Assembly.GetExecutingAssembly();
 			Object[] Retr = ASSEMBLY.GetCustomAttributes(true);
-			AssemblyConfigurationAttribute AC = new AssemblyConfigurationAttribute("");
 			foreach(Object T in Retr)
 			{
 				if(T.GetType()
-					== AC.GetType())
+					== typeof(AssemblyConfigurationAttribute))
 				{
 					ifunc = ((AssemblyConfigurationAttribute)T)
 						.Configuration
