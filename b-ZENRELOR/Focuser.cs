@@ -1181,7 +1181,7 @@ namespace mivoTro
 			{
 				sizeChanging = true;
 				SuspendLayout();
-				Size wc = cs;
+				Size client = cs;
 				int tb = toolStrip1.Height;
 				if(mainbitmap != null && originalpicture.Visible)
 				{
@@ -1190,8 +1190,8 @@ namespace mivoTro
 					Size wk = ClientSize;
 					if(!wk.Equals(new Size(0,0)) && mainbitmap != null)
 					{
-						Size ss = ClientSize;
-						win = (double)ss.Width/(ClientSize.Height - tb);
+						Size size = ClientSize;
+						win = (double)size.Width/(ClientSize.Height - tb);
 						pin = (double)mainbitmap.Width/mainbitmap.Height;
 						if(pin != win)
 						{
@@ -1216,7 +1216,7 @@ namespace mivoTro
 							Resize += new EventHandler(this.Focuser_Resize);
 							Invalidate();
 						}
-						if(wc.Width > cs.Width || WindowState == FormWindowState.Maximized)
+						if(client.Width > cs.Width || WindowState == FormWindowState.Maximized)
 						{
 							originalpicture.Dock = DockStyle.None;
 							originalpicture.Size = new Size(cs.Width, cs.Height - tb);
@@ -1240,8 +1240,8 @@ namespace mivoTro
 						Scope();
 					}
 				}
-				if(WindowState == FormWindowState.Normal) wc = cs;
-				capturepanel.Size = new Size(wc.Width, wc.Height - tb);
+				if(WindowState == FormWindowState.Normal) client = cs;
+				capturepanel.Size = new Size(client.Width, client.Height - tb);
 				if(capture_start) layout_pictures();
 
 				OSIZE = cs;
@@ -1806,27 +1806,27 @@ namespace mivoTro
 							using(Font LND7 = new Font(FontFamily.GenericSansSerif, 7, FontStyle.Bold))
 							{
 								int images_per_scope = finder.Samples.Count/finder.SampleScope.Length;
-								foreach(sampleScope ss in finder.SampleScope)
+								foreach(sampleScope scope in finder.SampleScope)
 								{
-									if(ss.center.X > 0 && ss.center.Y > 0)
+									if(scope.center.X > 0 && scope.center.Y > 0)
 									{
-										double fiterror = finder.FitError[ss.no]*100;
+										double fiterror = finder.FitError[scope.no]*100;
 										if(fiterror > PCset.current.errorlimit)
 											pen.Color = Color.Gray;
-										if(ss.no == finder.Selected)
+										if(scope.no == finder.Selected)
 											pen.Color = grow_some(pen.Color, 100);
 										Brush brush = new SolidBrush(pen.Color);
 
-										midpos = new Point((int)(ss.center.X*pright) - size/2 + 1, (int)(ss.center.Y*pright) - size/2 + 1);
+										midpos = new Point((int)(scope.center.X*pright) - size/2 + 1, (int)(scope.center.Y*pright) - size/2 + 1);
 										rect = new Rectangle(midpos, new Size(size, size));
 										g.DrawRectangle(pen, rect);
 										midpos.Offset(0, -14);
-										g.DrawString((ss.no+1).ToString(), LND10, brush, midpos);
+										g.DrawString((scope.no+1).ToString(), LND10, brush, midpos);
 										{
-											if(images_per_scope > 2 && finder.OptimalLevel[ss.no] >= 0)
+											if(images_per_scope > 2 && finder.OptimalLevel[scope.no] >= 0)
 											{
-												int lvl = finder.OptimalLevel[ss.no];
-												double 	focus = ss.focus[lvl]; 
+												int lvl = finder.OptimalLevel[scope.no];
+												double 	focus = scope.focus[lvl]; 
 												midpos.Offset(size/4, size + 16);
 												g.DrawString(focus.ToString("#0.000"), LND10, brush, midpos);
 												midpos.Offset(10, 13);
@@ -1928,24 +1928,24 @@ namespace mivoTro
 				currentfile,
 				PCset.current, true);
 			Bitmap workbit = new Bitmap(wb.Width, wb.Height);
-			Graphics graph = Graphics.FromImage(workbit);
-			graph.PixelOffsetMode = PixelOffsetMode.Half;
-			graph.InterpolationMode = InterpolationMode.NearestNeighbor;
-			graph.DrawImage(
+			Graphics g = Graphics.FromImage(workbit);
+			g.PixelOffsetMode = PixelOffsetMode.Half;
+			g.InterpolationMode = InterpolationMode.NearestNeighbor;
+			g.DrawImage(
 				t.Tbitmap,
 				new Rectangle(0, 0, workbit.Width, workbit.Height), 
 				new Rectangle(0, 0, t.Tbitmap.Width, t.Tbitmap.Height),
 				GraphicsUnit.Pixel);
 
-			int wsession = workbit.Width/4;
-			int hsession = workbit.Height/4;
+			int wsection = workbit.Width/4;
+			int hsection = workbit.Height/4;
 			Pen pen = new Pen(RF, 1);
-			graph.DrawLine(pen, 0, workbit.Height/2, wsession, workbit.Height/2);
-			graph.DrawLine(pen, workbit.Width - wsession, workbit.Height/2, workbit.Width, workbit.Height/2);
-			graph.DrawLine(pen, workbit.Width/2, 0, workbit.Width/2, hsession);
-			graph.DrawLine(pen, workbit.Width/2, workbit.Height - hsession, workbit.Width/2, workbit.Height);
+			g.DrawLine(pen, 0, workbit.Height/2, wsection, workbit.Height/2);
+			g.DrawLine(pen, workbit.Width - wsection, workbit.Height/2, workbit.Width, workbit.Height/2);
+			g.DrawLine(pen, workbit.Width/2, 0, workbit.Width/2, hsection);
+			g.DrawLine(pen, workbit.Width/2, workbit.Height - hsection, workbit.Width/2, workbit.Height);
 			pen.Dispose();
-			graph.Dispose();
+			g.Dispose();
             if (Loupe.loupeBox.Image != null) Loupe.loupeBox.Image.Dispose();
 			Loupe.loupeBox.Image = workbit;
 			if(Loupe.Hgraph.Visible)
